@@ -1,0 +1,7 @@
+namespace Template.Bullying
+{
+    public class WebCallData
+    {
+        public WebCallData() { }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Template.Helpers
+{
+    [System.Serializable]
+    public class ClipSet : Info
+    {
+        public AudioClip clip;
+    }
+}
