@@ -27,7 +27,7 @@ namespace Template.Bullying {
         public TextMeshProUGUI categoryTxt;
         public TextMeshProUGUI levelTxt;
         public TextMeshProUGUI scoreTxt;       
-        public TimerGUI timerGUI;
+        public Template.Helpers.TimerGUI timerGUI;
 
         //Injects
         Localization localization;
@@ -35,7 +35,7 @@ namespace Template.Bullying {
         LevelManager levelManager;
 
         [Inject]
-        public void Construct(Settings settings, TimerGUI timerGUI, Localization localization, LoginManager loginManager, LevelManager levelManager) {
+        public void Construct(Settings settings, Template.Helpers.TimerGUI timerGUI, Localization localization, LoginManager loginManager, LevelManager levelManager) {
             this.settings = settings;
             this.timerGUI = timerGUI;
             this.localization = localization;

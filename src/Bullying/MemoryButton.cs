@@ -128,7 +128,7 @@ namespace Template.Bullying
         /// </summary>
         private IEnumerator ShowMatchResultSeq()
         {
-            UpdateButtonState(correctMatch ? MemoryButtonState.correctMatch : MemoryButtonState.incorrectMatch);
+            UpdateButtonState(correctMatch ? MemoryButtonState.correct : MemoryButtonState.wrong);
 
             yield return new WaitForSeconds(taskUI.settings.showMatchDelay);
 

@@ -323,7 +323,7 @@ namespace Template.Bullying
             {
                 if (!userDataManager.HasMentor())
                 {
-                    mentorSelectUI.PrepareAndShow(new NextAction(MentorSelectCompleted));
+                    mentorSelectUI.PrepareAndShow(new NextAction(MentorSelectCompleted, true));
                 }
                 else
                 {

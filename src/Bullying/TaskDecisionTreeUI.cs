@@ -104,7 +104,7 @@ namespace Template.Bullying
             usedDataSet = Tools.CloneJson<DecisionTreeSet>(_taskDataSet);
 
             totalQuestions = _taskDataSet.questions.Count;
-            totalScore = usedDataSet.questions.Max(item => item.answers.MaxBy(ans => ans.answerScore).answerScore);
+            totalScore = usedDataSet.questions.Max(item => MoreEnumerable.MaxBy(item.answers, ans => ans.answerScore).answerScore);
 
             // The first question in the list is the entry point of the tree.
             nextQuestionId = usedDataSet.questions[0].questionId;

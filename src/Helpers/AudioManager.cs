@@ -435,7 +435,7 @@ namespace Template.Helpers
             {
                 source.gameObject.SetActive(true);
             }
-            StartCoroutine(fade == Fade.FadeOut ? FadeOutAudio(delay, step, source, audioControl) : FadeInAudio(delay, step, source, audioControl));
+            StartCoroutine(fade == Fade.Out ? FadeOutAudio(delay, step, source, audioControl) : FadeInAudio(delay, step, source, audioControl));
         }
         private IEnumerator FadeOutAudio(float delay, float step, AudioSource source, AudioControl audioControl)
         {

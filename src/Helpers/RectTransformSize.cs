@@ -23,7 +23,7 @@ namespace Template.Helpers
         public void Construct() {
             CheckReferences();
 
-            if(executeOrder == ExecuteOrder.none) {
+            if(executeOrder == ExecuteOrder.construct) {
                 UpdateSize();
             }
         }

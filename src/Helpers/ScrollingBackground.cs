@@ -4,10 +4,11 @@ using System.Linq;
 using Template.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
-using MoreLinq;
 
 namespace Template.Helpers
 {
+// Inside the namespace, so MoreLinq's MinBy and MaxBy are found before System.Linq's.
+using MoreLinq;
 /// <summary>
 /// Moves rows in one direction each frame and moves any row that passed disappearPoint to the far
 /// side of the row furthest back.

@@ -3,10 +3,11 @@ using System.Linq;
 using Template.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
-using MoreLinq;
 
 namespace Template.Helpers
 {
+// Inside the namespace, so MoreLinq's MinBy and MaxBy are found before System.Linq's.
+using MoreLinq;
 /// <summary>
 /// Scrolls a set of images and places any image that passed disappearPoint just behind the image
 /// furthest back, working in world space.
