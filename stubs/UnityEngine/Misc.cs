@@ -98,7 +98,7 @@ namespace UnityEngine
                 string file = FindFile(path);
                 if (file == null) return null;
                 ScriptableObject asset = ScriptableObject.CreateInstance(type);
-                JsonConvert.PopulateObject(File.ReadAllText(file), asset);
+                JsonConvert.PopulateObject(File.ReadAllText(file), asset, new JsonSerializerSettings { ContractResolver = new UnityFieldResolver() });
                 asset.name = assetName;
                 return asset;
             }
@@ -122,6 +122,37 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+    }
+
+    /// <summary>
+    /// Reads an asset's JSON as Unity's serializer does: public and [SerializeField] fields only, and objects made
+    /// without calling a constructor that takes arguments.
+    /// </summary>
+    public class UnityFieldResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+    {
+        protected override List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType)
+        {
+            return ObjectCopier.SerializedFields(objectType).Cast<System.Reflection.MemberInfo>().ToList();
+        }
+
+        protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, MemberSerialization memberSerialization)
+        {
+            Newtonsoft.Json.Serialization.JsonProperty property = base.CreateProperty(member, memberSerialization);
+            property.Readable = property.Writable = true;
+            return property;
+        }
+
+        protected override Newtonsoft.Json.Serialization.JsonObjectContract CreateObjectContract(Type objectType)
+        {
+            Newtonsoft.Json.Serialization.JsonObjectContract contract = base.CreateObjectContract(objectType);
+            if (!objectType.IsValueType && objectType.GetConstructor(Type.EmptyTypes) == null)
+            {
+                contract.OverrideCreator = null;
+                contract.DefaultCreatorNonPublic = false;
+                contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+            }
+            return contract;
+        }
     }
 
     /// <summary>Reads and writes an asset placeholder as its name string.</summary>
