@@ -74,12 +74,14 @@ namespace Template.Helpers
         }
 
         public List<AvatarItem> avatarItems = new List<AvatarItem>();
+        List<AvatarItem.Settings> pageAvatars = new List<AvatarItem.Settings>();
 
         public void InitAvatarList(List<AvatarItem> avatarList, int selectedAvatarId = -1)
         {
             // The list is kept sorted by avatar id, so page slices follow id order rather than the
             // order passed in.
             avatarItems = avatarList.OrderBy(item => item.settings.id).ToList();
+            pageAvatars = avatarItems.Select(item => item.settings).ToList();
             if (selectedAvatarId != -1)
             {
                 selectedAvatar = selectedAvatarId;
@@ -110,18 +112,19 @@ namespace Template.Helpers
                 UnityEngine.Debug.LogWarning("Invalid avatar panel page index: " + pageIndex);
                 return;
             }
-            // ClearPanel empties avatarItems, and the loop below then reads avatarItems by index.
+            // ClearPanel empties avatarItems, so the pages are read from the avatars kept by
+            // InitAvatarList.
             ClearPanel();
             activePageIndex = pageIndex;
             UpdatePageText(activePageIndex + 1);
 
             int start = pageIndex * settings.itemsPerPage;
             // The last page may be short, e.g. 23 items at 10 per page leave 3 on page index 2.
-            int number = Mathf.Min(settings.itemsPerPage, avatarItems.Count - start);
+            int number = Mathf.Min(settings.itemsPerPage, pageAvatars.Count - start);
 
             for (int i = 0; i < number; i++)
             {
-                CreateAvatarItem(avatarItems[start + i].settings);
+                CreateAvatarItem(pageAvatars[start + i]);
             }
         }
 

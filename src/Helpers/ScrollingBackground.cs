@@ -81,15 +81,15 @@ public class ScrollingBackground : MonoBehaviour
     }
     private Vector2 ReturnSpawnPosition(Transform lastRow, SpriteRenderer spriteRenderer, Direction direction)
     {
-        // Up or down movement adds the sprite width to x, and left or right adds the height to y,
-        // so the row moves sideways to the axis it scrolls on.
+        // Left or right movement adds the sprite width to x, and up or down adds the height to y,
+        // so the row lands one sprite beyond the last row on the axis it scrolls on.
         return new Vector2((direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.x : lastRow.localPosition.x + spriteRenderer.sprite.bounds.size.x,
-            (direction == Direction.left || direction == Direction.right) ? lastRow.localPosition.y + spriteRenderer.sprite.bounds.size.y : lastRow.localPosition.y);
+            (direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.y + spriteRenderer.sprite.bounds.size.y : lastRow.localPosition.y);
     }
     private Vector2 ReturnSpawnPosition(Transform lastRow, Image image, Direction direction)
     {
         return new Vector2((direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.x : lastRow.localPosition.x + image.sprite.bounds.size.x,
-            (direction == Direction.left || direction == Direction.right) ? lastRow.localPosition.y + image.sprite.bounds.size.y : lastRow.localPosition.y);
+            (direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.y + image.sprite.bounds.size.y : lastRow.localPosition.y);
     }
     private Transform ReturnLastRow(List<Transform> rows, Direction direction)
     {
