@@ -330,12 +330,8 @@ namespace Template.Bullying
                     Debug.Log("Removed user with index: " + userForRemoval);
                 }
 
-                // The dropdown is refreshed only while users remain. Removing the last one leaves
-                // it as it was.
-                if (loginManager.ReturnUserNames().Any())
-                {
-                    loginPanel.UpdateDDL(0, true);
-                }
+                // The dropdown is rebuilt from the current list; with no users left Login is off.
+                loginPanel.UpdateDDL(loginManager.ReturnUserNames(), 0);
             }
             else
             {
