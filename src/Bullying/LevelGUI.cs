@@ -52,8 +52,8 @@ namespace Template.Bullying {
             // The category key is built from the format in the "categoryKeyVar" string set with
             // the category id, then localized. A missing set throws.
             categoryTxt.UpdateText (localization.Txt(String.Format(settings.ReturnStringSet("categoryKeyVar").value,taskGenericType.categoryId)));
-            // The level text uses a fixed "category-" key plus the category id.
-            levelTxt.UpdateText(localization.Txt("category-" + taskGenericType.categoryId.ToString()));
+            // The level text uses a fixed "level-" key plus the level id.
+            levelTxt.UpdateText(localization.Txt("level-" + taskGenericType.levelId.ToString()));
         }
 
         public void InitTimer(int totalSecs) {
