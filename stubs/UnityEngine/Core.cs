@@ -53,11 +53,6 @@ namespace UnityEngine
             PlayerLoop.pendingDestroy.Add(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj)) obj.DestroyNow();
-        }
-
         internal virtual void DestroyNow()
         {
             destroyed = true;
@@ -195,12 +190,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -305,7 +294,6 @@ namespace UnityEngine
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
@@ -482,11 +470,8 @@ namespace UnityEngine
         #region Invoke
 
         public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add(new PlayerLoop.InvokeCall(this, methodName, Time.time + time, -1f));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => PlayerLoop.invokes.Add(new PlayerLoop.InvokeCall(this, methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => PlayerLoop.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string methodName) => PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
-        public bool IsInvoking() => PlayerLoop.invokes.Any(i => i.owner == this);
-        public bool IsInvoking(string methodName) => PlayerLoop.invokes.Any(i => i.owner == this && i.methodName == methodName);
 
         #endregion
 
@@ -510,8 +495,6 @@ namespace UnityEngine
             }
             return true;
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -526,7 +509,6 @@ namespace UnityEngine
         // What the coroutine waits for: the frame after resumeFrame, a game time, the end of the frame, or another routine.
         int resumeFrame;
         float resumeTime = -1f;
-        float resumeRealtime = -1f;
         internal bool atEndOfFrame;
         object waitingOn;
 
@@ -550,7 +532,6 @@ namespace UnityEngine
             if (atEndOfFrame) return endOfFrame;
             if (endOfFrame || Time.frameCount <= resumeFrame) return false;
             if (resumeTime >= 0f && Time.time < resumeTime) return false;
-            if (resumeRealtime >= 0f && Time.unscaledTime < resumeRealtime) return false;
             switch (waitingOn)
             {
                 case Coroutine c: return c.done;
@@ -564,7 +545,7 @@ namespace UnityEngine
         internal void Step()
         {
             atEndOfFrame = false;
-            resumeTime = resumeRealtime = -1f;
+            resumeTime = -1f;
             waitingOn = null;
             while (!done)
             {
@@ -601,7 +582,6 @@ namespace UnityEngine
                 switch (current)
                 {
                     case WaitForSeconds w: resumeTime = Time.time + w.seconds; break;
-                    case WaitForSecondsRealtime r: resumeRealtime = Time.unscaledTime + r.waitTime; break;
                     case WaitForEndOfFrame _: atEndOfFrame = !PlayerLoop.inEndOfFrame; break;
                     case Coroutine c: waitingOn = c; break;
                     case CustomYieldInstruction custom: waitingOn = custom; break;
@@ -620,36 +600,12 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime;
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     public class AsyncOperation : YieldInstruction
@@ -687,7 +643,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
         public Quaternion rotation
@@ -705,7 +660,6 @@ namespace UnityEngine
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
@@ -774,12 +728,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == other) return true;
-            return false;
-        }
-
         List<Transform> Siblings => m_Parent != null ? m_Parent.children : PlayerLoop.roots.Select(g => g.transform).ToList();
 
         public int GetSiblingIndex() => Siblings.IndexOf(this);
@@ -795,14 +743,6 @@ namespace UnityEngine
             }
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToList()) child.SetParent(null);
         }
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -839,14 +779,5 @@ namespace UnityEngine
         }
 
         public void ForceUpdateRectTransforms() { }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
     }
 }

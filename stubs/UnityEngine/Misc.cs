@@ -26,7 +26,6 @@ namespace UnityEngine
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
     }
 
     public enum RuntimePlatform
@@ -49,7 +48,6 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => false;
-        public static bool isEditor => false;
         public static string dataPath => AppContext.BaseDirectory;
 
         /// <summary>UNITY_PERSISTENT_DATA_PATH when set, else a folder under the user's home.</summary>
@@ -264,8 +262,6 @@ namespace UnityEngine
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static HashSet<KeyCode> up = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; set; }
-
         /// <summary>Stand-in: the key goes down in the next frame and up in the one after.</summary>
         public static void PressKey(KeyCode key) => pressed.Add(key);
 
@@ -286,8 +282,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool GetMouseButtonDown(int button) => down.Contains(button == 0 ? KeyCode.Mouse0 : KeyCode.Mouse1);
     }
 
     public static class Screen
@@ -335,12 +329,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
     }
 
     /// <summary>Scenes are builder actions that the host registers by name; loading one clears the current scene.</summary>
