@@ -225,6 +225,9 @@ namespace Template.Host
             NewButton(mainMenuPanel, "playButton", mainMenuPanel.PlayButtonClicked);
             NewButton(mainMenuPanel, "optionsButton", mainMenuPanel.OptionsButtonClicked);
             Send(NewButton(mainMenuPanel, "helpButton").onClick, events.ButtonClicked, s.sceneStateMenu.helpButtonEvent);
+            Button leaderboardButton = NewButton(mainMenuPanel, "leaderboardButton");
+            leaderboardButton.gameObject.SetActive(online);
+            Send(leaderboardButton.onClick, events.ButtonClicked, s.sceneStateMenu.leaderboardButtonEvent);
             NewButton(mainMenuPanel, "logoutButton", mainMenuPanel.BackButtonClicked);
             NewButton(mainMenuPanel, "exitButton", mainMenuPanel.ExitButtonClicked);
             Send(mainMenuPanel.OnPlayButtonClicked, events.ButtonClicked, s.sceneStateMenu.playButtonEvent);

@@ -331,7 +331,7 @@ namespace Template.Bullying
         public virtual void RetryCallButtonClicked()
         {
             // The retry drops the call description, so it is null after a retry.
-            ConnectionAttempt(currentCallAction);
+            if (!ReachedMaxAttempts()) ConnectionAttempt(currentCallAction);
         }
 
         public virtual void LogoutCallButtonClicked()
@@ -361,6 +361,7 @@ namespace Template.Bullying
             // User data is reset before going to login, so the login state starts empty.
             userDataManager.ResetData();
 
+            ShowConnectingPanel(false);
             sceneStateManager.StateExitAttempt(SceneStateType.login);
         }
     }

@@ -122,6 +122,12 @@ namespace Template.Bullying
             }
         }
 
+        private void GetLeaderboardDataAttempt()
+        {
+            currentCallDescription = "GET_LeaderboardData";
+            commManager.GetCall(currentCallDescription, this, userDataManager.ReturnAccessToken());
+        }
+
         public void GetLeaderboardDataResult(LeaderboardData leaderboardData,
             ServerResponseError serverResponseError = null)
         {
@@ -189,6 +195,10 @@ namespace Template.Bullying
             {
                 ExitButtonClicked();
             }
+            else if (description == settings.leaderboardButtonEvent)
+            {
+                ConnectionAttempt(GetLeaderboardDataAttempt);
+            }
             else if (description == retryCallButtonEvent)
             {
                 RetryCallButtonClicked();
@@ -216,6 +226,7 @@ namespace Template.Bullying
             public string helpButtonEvent;
             public string optionsButtonEvent;
             public string exitButtonEvent;
+            public string leaderboardButtonEvent;
 
             [Header("Confirm panel locale keys")] public string exitGameLocaleKey;
             public string logoutLocaleKey;
