@@ -14,42 +14,7 @@ namespace DG.Tweening
     {
         Unset,
         Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InQuart,
-        OutQuart,
-        InOutQuart,
-        InQuint,
-        OutQuint,
-        InOutQuint,
-        InExpo,
-        OutExpo,
-        InOutExpo,
-        InCirc,
-        OutCirc,
-        InOutCirc,
-        InElastic,
-        OutElastic,
-        InOutElastic,
-        InBack,
-        OutBack,
-        InOutBack,
-        InBounce,
-        OutBounce,
-        InOutBounce,
-        Flash,
-        InFlash,
-        OutFlash,
-        InOutFlash,
-        INTERNAL_Zero,
-        INTERNAL_Custom
+        OutQuad
     }
 
     public abstract class Tween
@@ -61,8 +26,6 @@ namespace DG.Tweening
         public TweenCallback onComplete;
         internal bool started;
         internal bool killed;
-
-        public bool IsActive() => !killed;
 
         public void Kill(bool complete = false)
         {
@@ -194,78 +157,18 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>The easing equations (Robert Penner's, as DOTween uses them); the Flash eases and custom ones run linear here.</summary>
+    /// <summary>The easing equations (Robert Penner's, as DOTween uses them).</summary>
     internal static class EaseCurve
     {
-        const float PiOver2 = Mathf.PI * 0.5f;
-        const float BackOvershoot = 1.70158f;
-
         internal static float Evaluate(Ease ease, float t)
         {
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * PiOver2);
-                case Ease.OutSine: return Mathf.Sin(t * PiOver2);
-                case Ease.InOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
                 case Ease.Unset:
                 case Ease.OutQuad: return -t * (t - 2f);
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -2f * t * t + 4f * t - 1f;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return Pow(t - 1f, 3) + 1f;
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 0.5f * Pow(2f * t - 2f, 3) + 1f;
-                case Ease.InQuart: return Pow(t, 4);
-                case Ease.OutQuart: return 1f - Pow(t - 1f, 4);
-                case Ease.InOutQuart: return t < 0.5f ? 8f * Pow(t, 4) : 1f - 0.5f * Pow(2f * t - 2f, 4);
-                case Ease.InQuint: return Pow(t, 5);
-                case Ease.OutQuint: return Pow(t - 1f, 5) + 1f;
-                case Ease.InOutQuint: return t < 0.5f ? 16f * Pow(t, 5) : 0.5f * Pow(2f * t - 2f, 5) + 1f;
-                case Ease.InExpo: return t == 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-                case Ease.OutExpo: return t == 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-                case Ease.InOutExpo:
-                    if (t == 0f || t == 1f) return t;
-                    return t < 0.5f ? 0.5f * Mathf.Pow(2f, 20f * t - 10f) : 1f - 0.5f * Mathf.Pow(2f, -20f * t + 10f);
-                case Ease.InCirc: return 1f - Mathf.Sqrt(1f - t * t);
-                case Ease.OutCirc: return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
-                case Ease.InOutCirc: return t < 0.5f ? 0.5f * (1f - Mathf.Sqrt(1f - 4f * t * t)) : 0.5f * (Mathf.Sqrt(1f - Pow(2f * t - 2f, 2)) + 1f);
-                case Ease.InElastic: return t == 0f || t == 1f ? t : -Mathf.Pow(2f, 10f * t - 10f) * Mathf.Sin((t * 10f - 10.75f) * (2f * Mathf.PI / 3f));
-                case Ease.OutElastic: return t == 0f || t == 1f ? t : Mathf.Pow(2f, -10f * t) * Mathf.Sin((t * 10f - 0.75f) * (2f * Mathf.PI / 3f)) + 1f;
-                case Ease.InOutElastic:
-                    if (t == 0f || t == 1f) return t;
-                    float c5 = 2f * Mathf.PI / 4.5f;
-                    return t < 0.5f
-                        ? -0.5f * Mathf.Pow(2f, 20f * t - 10f) * Mathf.Sin((20f * t - 11.125f) * c5)
-                        : 0.5f * Mathf.Pow(2f, -20f * t + 10f) * Mathf.Sin((20f * t - 11.125f) * c5) + 1f;
-                case Ease.InBack: return t * t * ((BackOvershoot + 1f) * t - BackOvershoot);
-                case Ease.OutBack: return 1f + (BackOvershoot + 1f) * Pow(t - 1f, 3) + BackOvershoot * Pow(t - 1f, 2);
-                case Ease.InOutBack:
-                    float c2 = BackOvershoot * 1.525f;
-                    return t < 0.5f
-                        ? 0.5f * (Pow(2f * t, 2) * ((c2 + 1f) * 2f * t - c2))
-                        : 0.5f * (Pow(2f * t - 2f, 2) * ((c2 + 1f) * (t * 2f - 2f) + c2) + 2f);
-                case Ease.InBounce: return 1f - OutBounce(1f - t);
-                case Ease.OutBounce: return OutBounce(t);
-                case Ease.InOutBounce: return t < 0.5f ? 0.5f * (1f - OutBounce(1f - 2f * t)) : 0.5f * (1f + OutBounce(2f * t - 1f));
-                case Ease.INTERNAL_Zero: return 1f;
                 default: return t;
             }
-        }
-
-        static float Pow(float value, int power)
-        {
-            float result = 1f;
-            for (int i = 0; i < power; i++) result *= value;
-            return result;
-        }
-
-        static float OutBounce(float t)
-        {
-            const float n1 = 7.5625f, d1 = 2.75f;
-            if (t < 1f / d1) return n1 * t * t;
-            if (t < 2f / d1) return n1 * (t -= 1.5f / d1) * t + 0.75f;
-            if (t < 2.5f / d1) return n1 * (t -= 2.25f / d1) * t + 0.9375f;
-            return n1 * (t -= 2.625f / d1) * t + 0.984375f;
         }
     }
 }

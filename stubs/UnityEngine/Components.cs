@@ -14,16 +14,9 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        [SerializeField] float m_Alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
-
-        public float alpha
-        {
-            get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp01(value); }
-        }
     }
 
     /// <summary>Holds the colour a Graphic's cross-fade moves.</summary>
@@ -39,14 +32,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_SharedMaterial;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material sharedMaterial
         {
@@ -58,7 +44,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Camera : Behaviour
@@ -68,8 +53,6 @@ namespace UnityEngine
 
         /// <summary>Screen x, y are world x, y; z is the distance in front of the camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, transform.position.z + position.z);
-
-        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
     }
 
     public class Collider2D : Behaviour

@@ -32,13 +32,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { systems.RemoveAll(s => !SceneMembership.InScene(s)); return systems.Count > 0 ? systems[0] : null; }
-            set
-            {
-                int index = systems.IndexOf(value);
-                if (index < 0) return;
-                systems.RemoveAt(index);
-                systems.Insert(0, value);
-            }
         }
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;
@@ -77,34 +70,16 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-        protected bool m_Used;
-        public virtual void Reset() { m_Used = false; }
-        public virtual void Use() { m_Used = true; }
-        public virtual bool used => m_Used;
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-        }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
@@ -114,13 +89,10 @@ namespace UnityEngine.EventSystems
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public GameObject pointerClick { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
@@ -160,7 +132,6 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IDropHandler> dropHandler = (h, d) => h.OnDrop(Pointer<PointerEventData>(d));
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
-        public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
 
         static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
         {

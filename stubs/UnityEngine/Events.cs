@@ -18,8 +18,6 @@ namespace UnityEngine.Events
         EventDefined,
         Void,
         Object,
-        Int,
-        Float,
         String,
         Bool
     }
@@ -30,7 +28,6 @@ namespace UnityEngine.Events
     {
         public PersistentListenerMode mode;
         public Object objectArgument;
-        public int intArgument;
         public string stringArgument;
         public bool boolArgument;
 
@@ -41,7 +38,6 @@ namespace UnityEngine.Events
                 switch (mode)
                 {
                     case PersistentListenerMode.Object: return objectArgument;
-                    case PersistentListenerMode.Int: return intArgument;
                     case PersistentListenerMode.String: return stringArgument;
                     case PersistentListenerMode.Bool: return boolArgument;
                     default: return null;
@@ -61,16 +57,10 @@ namespace UnityEngine.Events
         List<ArgumentCache> PersistentArguments => m_PersistentArguments ?? (m_PersistentArguments = new List<ArgumentCache>());
         List<Delegate> Calls => m_Calls ?? (m_Calls = new List<Delegate>());
 
-        public int GetPersistentEventCount() => PersistentCalls.Count;
-
-        public void RemoveAllListeners() => Calls.Clear();
-
         protected void AddCall(Delegate call)
         {
             if (call != null) Calls.Add(call);
         }
-
-        protected void RemoveCall(Delegate call) => Calls.Remove(call);
 
         internal void AddPersistentCall(Delegate call, ArgumentCache argument)
         {
@@ -128,7 +118,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeAll(new object[0]);
     }
 
@@ -136,7 +125,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
     }
 
@@ -144,7 +132,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
         public void Invoke(T0 arg0, T1 arg1) => InvokeAll(new object[] { arg0, arg1 });
     }
 }
@@ -168,9 +155,6 @@ namespace UnityEditor.Events
 
         public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) =>
             unityEvent.AddPersistentCall(call, new ArgumentCache { mode = PersistentListenerMode.String, stringArgument = argument });
-
-        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) =>
-            unityEvent.AddPersistentCall(call, new ArgumentCache { mode = PersistentListenerMode.Int, intArgument = argument });
 
         public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) =>
             unityEvent.AddPersistentCall(call, new ArgumentCache { mode = PersistentListenerMode.Bool, boolArgument = argument });

@@ -1,7 +1,6 @@
-// Stand-in for Zenject's DiContainer and its fluent binders (Bind, BindInterfacesTo, BindInterfacesAndSelfTo,
-// BindInstance, BindFactory; To, FromNew, FromInstance, FromComponentInHierarchy, FromComponentInNewPrefab,
-// UnderTransform, AsSingle, AsTransient, NonLazy), with Resolve, TryResolve, ResolveAll, Instantiate, Inject,
-// InstantiatePrefab and InstantiatePrefabForComponent.
+// Stand-in for Zenject's DiContainer and its fluent binders (Bind, BindInterfacesAndSelfTo, BindInstance,
+// BindFactory; FromInstance, FromComponentInHierarchy, FromComponentInNewPrefab, AsSingle), with Resolve,
+// ResolveAll, Inject, InjectGameObject, InstantiatePrefab and InstantiatePrefabForComponent.
 //
 // Construction as in Zenject: the [Inject] constructor (else the one with the fewest parameters), then, from the
 // base class down, each class's [Inject] fields and properties, then its [Inject] methods (private ones too).
@@ -35,10 +34,8 @@ namespace Zenject
             public Type concrete;
             public Source source = Source.New;
             public bool single;
-            public bool nonLazy;
             public object instance;
             public Object prefab;
-            public Transform parent;
             public object cached;
             // For BindFactory: how the factory makes its values.
             public Binding factoryValue;
@@ -63,10 +60,6 @@ namespace Zenject
             Binding binding = Add(contractTypes, contractTypes[0]);
             return new ConcreteIdBinder(this, binding);
         }
-
-        public ConcreteIdBinder BindInterfacesTo<T>() => BindInterfacesTo(typeof(T));
-
-        public ConcreteIdBinder BindInterfacesTo(Type type) => new ConcreteIdBinder(this, Add(type.GetInterfaces(), type));
 
         public ConcreteIdBinder BindInterfacesAndSelfTo<T>() => BindInterfacesAndSelfTo(typeof(T));
 
@@ -110,25 +103,11 @@ namespace Zenject
             return GetInstance(found[0]);
         }
 
-        public T TryResolve<T>() where T : class => (T)TryResolve(typeof(T));
-
-        public object TryResolve(Type contractType)
-        {
-            List<Binding> found = Find(contractType);
-            return found.Count == 1 ? GetInstance(found[0]) : null;
-        }
-
         public List<T> ResolveAll<T>() => ResolveAll(typeof(T)).Cast<T>().ToList();
 
         public List<object> ResolveAll(Type contractType) => Find(contractType).Select(GetInstance).ToList();
 
         List<Binding> Find(Type contractType) => bindings.Where(b => b.contracts.Contains(contractType)).ToList();
-
-        /// <summary>The bindings marked NonLazy, resolved by the SceneContext at start.</summary>
-        internal void ResolveNonLazy()
-        {
-            foreach (Binding binding in bindings.Where(b => b.nonLazy).ToList()) GetInstance(binding);
-        }
 
         object GetInstance(Binding binding)
         {
@@ -157,7 +136,7 @@ namespace Zenject
                     Inject(instance);
                     break;
                 case Source.NewPrefab:
-                    instance = InstantiatePrefabForComponent(binding.concrete, binding.prefab, binding.parent);
+                    instance = InstantiatePrefabForComponent(binding.concrete, binding.prefab);
                     break;
                 default:
                     instance = Construct(binding.concrete, created =>
@@ -192,11 +171,6 @@ namespace Zenject
         #endregion
 
         #region Instantiate and inject
-
-        /// <summary>A new T (not bound), constructed and injected.</summary>
-        public T Instantiate<T>() => (T)Instantiate(typeof(T));
-
-        public object Instantiate(Type type) => Construct(type, null);
 
         object Construct(Type type, Action<object> created)
         {
@@ -292,9 +266,6 @@ namespace Zenject
             return copy;
         }
 
-        public T InstantiatePrefabForComponent<T>(Object prefab, Transform parent = null) =>
-            (T)InstantiatePrefabForComponent(typeof(T), prefab, parent);
-
         public object InstantiatePrefabForComponent(Type componentType, Object prefab, Transform parent = null)
         {
             GameObject copy = InstantiatePrefab(prefab, parent);
@@ -335,20 +306,6 @@ namespace Zenject
             // For BindFactory the From… calls describe the values the factory creates.
             Binding Target => binding.factoryValue ?? binding;
 
-            public ConcreteIdBinder To<TConcrete>() => To(typeof(TConcrete));
-
-            public ConcreteIdBinder To(Type concreteType)
-            {
-                Target.concrete = concreteType;
-                return this;
-            }
-
-            public ConcreteIdBinder FromNew()
-            {
-                Target.source = Source.New;
-                return this;
-            }
-
             public ConcreteIdBinder FromInstance(object instance)
             {
                 Binding target = Target;
@@ -373,27 +330,9 @@ namespace Zenject
                 return this;
             }
 
-            public ConcreteIdBinder UnderTransform(Transform parent)
-            {
-                Target.parent = parent;
-                return this;
-            }
-
             public ConcreteIdBinder AsSingle()
             {
                 binding.single = true;
-                return this;
-            }
-
-            public ConcreteIdBinder AsTransient()
-            {
-                binding.single = false;
-                return this;
-            }
-
-            public ConcreteIdBinder NonLazy()
-            {
-                binding.nonLazy = true;
                 return this;
             }
         }

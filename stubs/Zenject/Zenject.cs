@@ -4,8 +4,8 @@
 // Start: the host builds the scene (the SceneContext GameObject with its Installers and ScriptableObjectInstallers
 // lists filled in), then calls sceneContext.Run() itself; SceneContext does not run from its Awake here.
 // Run(): each installer is injected (its Container set) and its InstallBindings runs (ScriptableObject installers
-// first, then MonoInstallers, as Zenject does); the NonLazy bindings and every binding of IInitializable, ITickable
-// and IFixedTickable are resolved; every MonoBehaviour of the scene not injected yet is injected (inactive objects
+// first, then MonoInstallers, as Zenject does); every binding of IInitializable, ITickable and IFixedTickable is
+// resolved; every MonoBehaviour of the scene not injected yet is injected (inactive objects
 // too, children before their parent); then IInitializable.Initialize runs on each, in binding order. From then on
 // the SceneContext's Update calls ITickable.Tick and its FixedUpdate calls IFixedTickable.FixedTick, as Zenject's
 // kernel does.
@@ -108,7 +108,6 @@ namespace Zenject
                 installer.InstallBindings();
             }
 
-            container.ResolveNonLazy();
             initializables = container.ResolveAll<IInitializable>();
             tickables = container.ResolveAll<ITickable>();
             fixedTickables = container.ResolveAll<IFixedTickable>();

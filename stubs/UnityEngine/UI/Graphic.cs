@@ -1,5 +1,5 @@
-// Stand-in for Unity UI's graphics (UnityEngine.UI): Graphic, MaskableGraphic, Image, RawImage, Shadow, Outline and
-// LayoutRebuilder. State only, nothing is drawn; a cross-fade moves the CanvasRenderer's alpha over game time.
+// Stand-in for Unity UI's graphics (UnityEngine.UI): Graphic, MaskableGraphic, Image, RawImage, Shadow and Outline.
+// State only, nothing is drawn; a cross-fade moves the CanvasRenderer's alpha over game time.
 using System.Collections;
 using UnityEngine.EventSystems;
 
@@ -34,8 +34,6 @@ namespace UnityEngine.UI
 
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
 
-        public virtual void SetAllDirty() { }
-
         /// <summary>Fades the CanvasRenderer's alpha (not color) to alpha over duration seconds, as Unity's tween runner.</summary>
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
@@ -43,9 +41,6 @@ namespace UnityEngine.UI
             target.a = alpha;
             CrossFadeColor(target, duration, ignoreTimeScale, true, false);
         }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) =>
-            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
         {
@@ -79,20 +74,12 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField] bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_PreserveAspect;
 
         public Sprite sprite
         {
@@ -105,12 +92,6 @@ namespace UnityEngine.UI
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
         }
     }
 
@@ -130,34 +111,13 @@ namespace UnityEngine.UI
     public class Shadow : BaseMeshEffect
     {
         [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] bool m_UseGraphicAlpha = true;
 
         public Color effectColor
         {
             get { return m_EffectColor; }
             set { m_EffectColor = value; }
         }
-
-        public Vector2 effectDistance
-        {
-            get { return m_EffectDistance; }
-            set { m_EffectDistance = value; }
-        }
-
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set { m_UseGraphicAlpha = value; }
-        }
     }
 
     public class Outline : Shadow { }
-
-    /// <summary>The stand-in has no layout: rebuilding is a no-op.</summary>
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
 }

@@ -30,8 +30,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public static int allSelectableCount => allSelectablesArray.Length;
-
         public bool interactable
         {
             get { return m_Interactable; }
@@ -350,12 +348,6 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
-
         public SliderEvent onValueChanged
         {
             get { return m_OnValueChanged; }
@@ -388,23 +380,8 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
-        [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] bool m_Horizontal = true;
-        [SerializeField] bool m_Vertical = true;
-        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         // The stand-in has no layout: the scroll position is kept as the normalized position itself (1 = top).
         Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
-
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get; set; }
 
         public Vector2 normalizedPosition
         {
@@ -413,22 +390,7 @@ namespace UnityEngine.UI
             {
                 if (m_NormalizedPosition == value) return;
                 m_NormalizedPosition = value;
-                m_OnValueChanged.Invoke(value);
             }
         }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.y; }
-            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        }
-
-        public void StopMovement() => velocity = Vector2.zero;
     }
 }

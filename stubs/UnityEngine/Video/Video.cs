@@ -66,15 +66,8 @@ namespace UnityEngine.Video
             }
         }
 
-        public VideoSource source
-        {
-            get { return m_Source; }
-            set { m_Source = value; }
-        }
-
         public bool isPlaying => m_Playing && !m_Paused;
         public bool isPaused => m_Playing && m_Paused;
-        public bool isPrepared => m_Prepared;
 
         bool HasContent => m_Source == VideoSource.VideoClip ? m_Clip != null : !string.IsNullOrEmpty(m_Url);
         public double length => m_Source == VideoSource.VideoClip && m_Clip != null ? m_Clip.length : 0;
