@@ -24,6 +24,7 @@ namespace Template.Tests
         {
             public readonly int port;
             readonly string[] users;
+            readonly string dataFile = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N") + ".json");
             Process process;
 
             public Server(params string[] users)
@@ -49,6 +50,8 @@ namespace Template.Tests
                     info.ArgumentList.Add("--user");
                     info.ArgumentList.Add(user);
                 }
+                info.ArgumentList.Add("--data");
+                info.ArgumentList.Add(dataFile);
                 process = Process.Start(info);
                 string line;
                 while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("listening")) { }
@@ -64,6 +67,7 @@ namespace Template.Tests
             public void Dispose()
             {
                 if (!process.HasExited) Stop();
+                File.Delete(dataFile);
             }
 
             /// <summary>A call as any client makes it, with a token of its own for the user.</summary>
@@ -124,7 +128,8 @@ namespace Template.Tests
                 Assert.Contains("AvatarPanel/OKButton [button, disabled]", screen);
                 Assert.Equal(-1, (int)server.Call("anna", "secret", HttpMethod.Get, "/api/user/customdata")["userCustomData"]["avatarId"]);
 
-                Game.Do("click AvatarItem(Clone)#2/toggle", "click OKButton", "wait 1", "click skipButton", "click nick/toggle", "click MentorSelectUI/okButton", "wait 2");
+                screen = Game.Do("click AvatarItem(Clone)#2/toggle", "click OKButton", "wait 1", "click skipButton", "click nick/toggle", "click MentorSelectUI/okButton", "wait 2");
+                Assert.Contains("LevelSelectionPanel/PlayerGUI/playerNameTxt: \"anna\"", screen);
                 JObject custom = (JObject)server.Call("anna", "secret", HttpMethod.Get, "/api/user/customdata")["userCustomData"];
                 Assert.Equal((2, "nick", false), ((int)custom["avatarId"], (string)custom["mentor"], (bool)custom["showIntro"]));
                 Func<JToken> unit1 = () => server.Call("anna", "secret", HttpMethod.Get, "/api/user/progress")["progressData"]["units"][0];
@@ -153,7 +158,7 @@ namespace Template.Tests
         }
 
         [Fact]
-        public void G26_ServerDownShowsError_RetrySucceedsOnceBack_TooManyRetriesLogOut()
+        public void G26_ServerDownShowsError_RetrySucceedsOnceBack_TooManyRetriesLogOut_TaskSelectionRetries()
         {
             using (Server server = new Server("anna:secret"))
             {
@@ -180,6 +185,18 @@ namespace Template.Tests
                 Assert.Contains("LoginOnlinePanel/loginButton", screen);
                 Assert.DoesNotContain("ConnectingPanel", screen);
                 Assert.DoesNotContain("MainMenuPanel", screen);
+
+                // Task selection retries too: the server down at a unit's first visit, back up, Retry opens the room.
+                server.Start();
+                Login("anna", "secret");
+                Game.Do("click playButton", "wait 1", "click AvatarItem(Clone)#2/toggle", "click OKButton", "wait 1", "click skipButton", "click nick/toggle", "click MentorSelectUI/okButton", "wait 2");
+                server.Stop();
+                screen = Game.Do("click unit1/button", "wait 1");
+                Assert.Contains("ConnectingPanel/messageTxt: \"ConnectionError<br>", screen);
+                server.Start();
+                screen = Game.Do("click retryButton", "wait 3");
+                Assert.DoesNotContain("ConnectingPanel", screen);
+                Assert.Contains("roomItem1/button", screen);
             }
         }
 

@@ -410,6 +410,7 @@ namespace Template.Bullying
         {
             if (!Tools.IsNullOrEmpty(accessToken))
             {
+                loginManager.SetActiveUser(identification.username, -1);
                 // The token is stored before the details call, because GetUserDetailsAttempt reads
                 // it back.
                 userDataManager.SetAccessToken(accessToken);

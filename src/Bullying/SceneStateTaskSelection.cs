@@ -258,6 +258,14 @@ namespace Template.Bullying
 			{
 				BackButtonClicked();
 			}
+			else if (description == retryCallButtonEvent)
+			{
+				RetryCallButtonClicked();
+			}
+			else if (description == logoutCallButtonEvent)
+			{
+				LogoutCallButtonClicked();
+			}
 			else
 			{
 				Debug.LogWarning("Missing PlayerEvent: " + description);

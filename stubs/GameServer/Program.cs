@@ -1,10 +1,10 @@
 // Stand-in for the game's server: the calls that the CommManager settings name (commManager.serverSets[].calls in
 // src/Resources/GameSettingsInstaller.json), answered in the JSON shapes that the client (src/Bullying) parses.
 // It serves on 127.0.0.1 at the port given, one request at a time, until killed:
-//     dotnet run --project stubs/GameServer -- --port 5080 --user anna:secret [--user NAME:PASSWORD ...]
+//     dotnet run --project stubs/GameServer -- --port 5080 --user anna:secret [--user NAME:PASSWORD ...] [--data FILE]
 // Its users and passwords come from the command line; a login issues a random access token, which the other calls
-// (but ping and the client safe version) need as "Authorization: Bearer <token>". Custom data and progress are
-// kept in memory only. Every answer is a JSON object holding the error object {status, success, error} beside its
+// (but ping and the client safe version) need as "Authorization: Bearer <token>". Tokens, custom data and progress
+// are kept in memory, and with --data FILE also in that file, so a restarted server still knows them. Every answer is a JSON object holding the error object {status, success, error} beside its
 // data; a refused call answers the matching HTTP status with only the error object.
 using System;
 using System.Collections.Generic;
@@ -65,6 +65,7 @@ namespace GameServer
         static readonly Dictionary<string, string> tokenUsers = new Dictionary<string, string>();
         static readonly Dictionary<string, JObject> customData = new Dictionary<string, JObject>();
         static readonly Dictionary<string, JObject> progressData = new Dictionary<string, JObject>();
+        static string dataFile;
 
         static readonly Call[] calls =
         {
@@ -98,6 +99,10 @@ namespace GameServer
                     }
                     passwords[name] = user.Substring(user.IndexOf(':') + 1);
                 }
+                else if (args[i] == "--data" && i + 1 < args.Length)
+                {
+                    dataFile = args[++i];
+                }
                 else
                 {
                     return Usage("unexpected argument: " + args[i]);
@@ -106,6 +111,14 @@ namespace GameServer
             if (port < 1 || port > 65535)
             {
                 return Usage("--port N is required (1-65535)");
+            }
+
+            if (dataFile != null && File.Exists(dataFile))
+            {
+                JObject saved = JObject.Parse(File.ReadAllText(dataFile));
+                JsonConvert.PopulateObject(saved["tokens"].ToString(), tokenUsers);
+                JsonConvert.PopulateObject(saved["customData"].ToString(), customData);
+                JsonConvert.PopulateObject(saved["progressData"].ToString(), progressData);
             }
 
             string prefix = "http://127.0.0.1:" + port + "/";
@@ -124,7 +137,7 @@ namespace GameServer
         static int Usage(string problem)
         {
             Console.Error.WriteLine("GameServer: " + problem);
-            Console.Error.WriteLine("usage: GameServer --port N [--user NAME:PASSWORD]...");
+            Console.Error.WriteLine("usage: GameServer --port N [--user NAME:PASSWORD]... [--data FILE]");
             return 2;
         }
 
@@ -246,6 +259,7 @@ namespace GameServer
 
             string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
             tokenUsers[token] = name;
+            Save();
             return new JObject { ["access_token"] = token };
         }
 
@@ -283,6 +297,7 @@ namespace GameServer
                 throw new ServerError(400, "Missing " + key);
             }
             store[user] = (JObject)data.DeepClone();
+            Save();
             return Stored(store, user, key);
         }
 
@@ -298,6 +313,17 @@ namespace GameServer
                 .OrderByDescending(item => item.finalScore).ThenBy(item => item.name, StringComparer.Ordinal)
                 .Select(item => new JObject { ["username"] = item.name, ["finalScore"] = item.finalScore, ["avatarId"] = item.avatarId }));
             return new JObject { ["leaderboardData"] = new JObject { ["users"] = users } };
+        }
+
+        /// <summary>
+        /// With --data, writes the tokens and the stored data to the file after every change.
+        /// </summary>
+        static void Save()
+        {
+            if (dataFile != null)
+            {
+                File.WriteAllText(dataFile, JsonConvert.SerializeObject(new { tokens = tokenUsers, customData, progressData }));
+            }
         }
 
         static string Text(JObject data, string key)
