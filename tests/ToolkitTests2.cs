@@ -57,38 +57,38 @@ namespace Template.Tests
         public void T10_ScrollingBackgrounds_MoveARowPastTheEndBehindTheLastOne()
         {
             StringWriter log = Kit.Begin();
-            // ScrollingBackground, moving left: rows one sprite (1 unit) wide.
+            // ScrollingBackground, moving right: rows one sprite (1 unit) wide.
             ScrollingBackground background = new GameObject("background").AddComponent<ScrollingBackground>();
-            Transform row0 = Point("row0", Vector3.zero, background.transform), row1 = Point("row1", Vector3.right, background.transform);
+            Transform row0 = Point("row0", Vector3.zero, background.transform), row1 = Point("row1", Vector3.left, background.transform);
             Image tile = row0.gameObject.AddComponent<Image>();
             tile.sprite = new Sprite();
             background.rows = new List<Transform> { row0, row1 };
             background.images = new List<Image> { tile };
             background.spriteRenderers = new List<SpriteRenderer>();
-            background.disappearPoint = Point("disappear", Vector3.left, background.transform);
-            background.direction = Direction.left;
+            background.disappearPoint = Point("disappear", Vector3.right, background.transform);
+            background.direction = Direction.right;
             background.scrollingSpeed = 1f;
             background.active = true;
 
-            // SimpleScrolling, moving right.
+            // SimpleScrolling, moving up.
             SimpleScrolling scrolling = new GameObject("clouds").AddComponent<SimpleScrolling>();
             Image cloud0 = new GameObject("cloud0").AddComponent<Image>(), cloud1 = new GameObject("cloud1").AddComponent<Image>();
             cloud0.sprite = cloud1.sprite = new Sprite();
-            cloud1.transform.position = Vector3.left;
+            cloud1.transform.position = Vector3.down;
             scrolling.images = new List<Image> { cloud0, cloud1 };
-            scrolling.disappearPoint = Point("edge", Vector3.right);
-            scrolling.direction = Direction.right;
+            scrolling.disappearPoint = Point("edge", Vector3.up);
+            scrolling.direction = Direction.up;
             scrolling.scrollingSpeed = 1f;
             scrolling.active = true;
 
             PlayerLoop.Run(0.5f);
-            Assert.Equal(-0.5f, row0.localPosition.x, 2);
-            Assert.Equal(0.5f, cloud0.transform.position.x, 2);
+            Assert.Equal(0.5f, row0.localPosition.x, 2);
+            Assert.Equal(0.5f, cloud0.transform.position.y, 2);
             PlayerLoop.Run(0.6f);
-            Assert.Equal(1f, row0.localPosition.x - row1.localPosition.x, 2);
+            Assert.Equal(1f, row1.localPosition.x - row0.localPosition.x, 2);
             Assert.Equal(0f, row0.localPosition.y);
-            Assert.Equal(1f, cloud1.transform.position.x - cloud0.transform.position.x, 2);
-            Assert.Equal(0f, cloud0.transform.position.y);
+            Assert.Equal(1f, cloud1.transform.position.y - cloud0.transform.position.y, 2);
+            Assert.Equal(0f, cloud0.transform.position.x);
             Kit.Clean(log);
         }
 
@@ -99,9 +99,9 @@ namespace Template.Tests
             DiContainer container = Kit.Scene(GameState.inGame, out StateManager state, out _);
             GameObject ball = new GameObject("ball");
             ball.SetActive(false);
-            ball.transform.localPosition = new Vector3(2f, 1f, 0f);
+            Transform target = Point("target", new Vector3(2f, 1f, 0f), ball.transform);
             PongPosition pong = ball.AddComponent<PongPosition>();
-            pong.targetTransform = ball.transform;
+            pong.targetTransform = target;
             pong.settings = new PongPosition.Settings { range = 5f, incement = 0.02f, orientation = Orientation.horizontal };
             pong.settings.activeGameStates.Add(GameState.inGame);
             container.InjectGameObject(ball);
@@ -111,17 +111,17 @@ namespace Template.Tests
             for (int i = 0; i < 120; i++)
             {
                 PlayerLoop.Frame();
-                min = Mathf.Min(min, ball.transform.localPosition.x);
-                max = Mathf.Max(max, ball.transform.localPosition.x);
-                Assert.Equal(1f, ball.transform.localPosition.y);
+                min = Mathf.Min(min, target.localPosition.x);
+                max = Mathf.Max(max, target.localPosition.x);
+                Assert.Equal(1f, target.localPosition.y);
             }
             Assert.InRange(min, 2f, 2.1f);
             Assert.InRange(max, 4.9f, 5f);
 
             state.SwitchState(GameState.menu);
-            float x = ball.transform.localPosition.x;
+            float x = target.localPosition.x;
             PlayerLoop.Run(0.5f);
-            Assert.Equal(x, ball.transform.localPosition.x);
+            Assert.Equal(x, target.localPosition.x);
             Kit.Clean(log);
         }
 
@@ -210,8 +210,8 @@ namespace Template.Tests
             Teleport teleport = portal.AddComponent<Teleport>();
             teleport.destination = exit.transform;
             teleport.detectionTag = "Player";
-            teleport.orientation = Orientation.horizontal;
-            teleport.teleportOffset = new Vector2(2f, 0f);
+            teleport.orientation = Orientation.both;
+            teleport.teleportOffset = new Vector2(2f, -1f);
             teleport.teleportDelay = 0.2f;
             container.InjectGameObject(portal);
             portal.SetActive(true);
@@ -225,7 +225,7 @@ namespace Template.Tests
             PlayerLoop.Run(0.1f);
             Assert.Equal(new Vector3(1f, 3f, 0f), player.transform.position);
             PlayerLoop.Run(0.2f);
-            Assert.Equal(new Vector3(22f, 3f, 0f), player.transform.position);
+            Assert.Equal(new Vector3(22f, -1f, 0f), player.transform.position);
             Assert.Equal(Vector2.zero, body.velocity);
             Assert.True(entryTrigger.isTrigger && exitTrigger.isTrigger);
 
@@ -322,14 +322,15 @@ namespace Template.Tests
 
             ProgressTextUI loading = Kit.Add<ProgressTextUI>("loading");
             loading.settings = new ProgressTextUI.Settings { repeatTxt = ".", cooldown = 0.1f, repeats = 3 };
+            // Two full cycles and the start of a third.
             loading.active = true;
             List<string> shown = new List<string>();
-            for (int i = 0; i < 33; i++)
+            for (int i = 0; i < 55; i++)
             {
                 PlayerLoop.Frame();
                 if (shown.Count == 0 || shown[shown.Count - 1] != loading.progressTxt.text) shown.Add(loading.progressTxt.text);
             }
-            Assert.Equal(new[] { "", ".", "..", "...", "." }, shown);
+            Assert.Equal(new[] { "", ".", "..", "...", ".", "..", "...", "." }, shown);
             Assert.True(hint.activeSelf);
 
             ResultLine line = Kit.Add<ResultLine>("score");

@@ -66,9 +66,8 @@ namespace Template.Helpers
         }
         private Vector2 CalculateTargetPoint(float finalValue)
         {
-            // Axes not being driven keep the current value; note that this reads this object's
-            // transform, not targetTransform.
-            return new Vector2((settings.orientation == Orientation.horizontal || settings.orientation == Orientation.both) ? finalValue : transform.localPosition.x, (settings.orientation == Orientation.vertical || settings.orientation == Orientation.both) ? finalValue : transform.localPosition.y);
+            // Axes not being driven keep targetTransform's current value.
+            return new Vector2((settings.orientation == Orientation.horizontal || settings.orientation == Orientation.both) ? finalValue : targetTransform.localPosition.x, (settings.orientation == Orientation.vertical || settings.orientation == Orientation.both) ? finalValue : targetTransform.localPosition.y);
         }
         private float CalcFinalValue() {
             // range is an absolute local coordinate, not an offset: start x 2 and range 5 swing

@@ -66,7 +66,7 @@ namespace Template.Helpers
                     // tick.
                     if (++repeatCounter > settings.repeats) {
                         progressTxt.text = "";
-                        repeatCounter = 0;
+                        repeatCounter = 1;
                     }
 
                     progressTxt.text += settings.repeatTxt;

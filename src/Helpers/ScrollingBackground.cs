@@ -81,15 +81,15 @@ public class ScrollingBackground : MonoBehaviour
     }
     private Vector2 ReturnSpawnPosition(Transform lastRow, SpriteRenderer spriteRenderer, Direction direction)
     {
-        // Left or right movement adds the sprite width to x, and up or down adds the height to y,
-        // so the row lands one sprite beyond the last row on the axis it scrolls on.
-        return new Vector2((direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.x : lastRow.localPosition.x + spriteRenderer.sprite.bounds.size.x,
-            (direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.y + spriteRenderer.sprite.bounds.size.y : lastRow.localPosition.y);
+        // Left or right movement moves x by the sprite width, and up or down moves y by the height
+        // (back against the movement), so the row lands one sprite behind the last row on the axis it scrolls on.
+        return new Vector2((direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.x : lastRow.localPosition.x + spriteRenderer.sprite.bounds.size.x * (direction == Direction.right ? -1 : 1),
+            (direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.y + spriteRenderer.sprite.bounds.size.y * (direction == Direction.up ? -1 : 1) : lastRow.localPosition.y);
     }
     private Vector2 ReturnSpawnPosition(Transform lastRow, Image image, Direction direction)
     {
-        return new Vector2((direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.x : lastRow.localPosition.x + image.sprite.bounds.size.x,
-            (direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.y + image.sprite.bounds.size.y : lastRow.localPosition.y);
+        return new Vector2((direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.x : lastRow.localPosition.x + image.sprite.bounds.size.x * (direction == Direction.right ? -1 : 1),
+            (direction == Direction.up || direction == Direction.down) ? lastRow.localPosition.y + image.sprite.bounds.size.y * (direction == Direction.up ? -1 : 1) : lastRow.localPosition.y);
     }
     private Transform ReturnLastRow(List<Transform> rows, Direction direction)
     {
@@ -101,9 +101,9 @@ public class ScrollingBackground : MonoBehaviour
             case Direction.left:
                 return rows.MaxBy(row => row.transform.position.x);
             case Direction.down:
-                return rows.MinBy(row => row.transform.position.y);
-            case Direction.up:
                 return rows.MaxBy(row => row.transform.position.y);
+            case Direction.up:
+                return rows.MinBy(row => row.transform.position.y);
         }
         // Reached for Direction.none; that direction never triggers relocation, so this is not
         // used.

@@ -72,9 +72,9 @@ public class SimpleScrolling : MonoBehaviour
             case Direction.left:
                 return images.MaxBy(row => row.transform.position.x);
             case Direction.down:
-                return images.MinBy(row => row.transform.position.y);
-            case Direction.up:
                 return images.MaxBy(row => row.transform.position.y);
+            case Direction.up:
+                return images.MinBy(row => row.transform.position.y);
         }
         return null;
     }

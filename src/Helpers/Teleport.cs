@@ -185,6 +185,7 @@ namespace Template.Helpers
             //update position
             detectedTransform.position = orientation == Orientation.horizontal ? new Vector2(destination.position.x + teleportOffset.x, detectedTransform.position.y)
                 : orientation == Orientation.vertical ? new Vector2(detectedTransform.position.x, destination.position.y + teleportOffset.y)
+                : orientation == Orientation.both ? new Vector2(destination.position.x + teleportOffset.x, destination.position.y + teleportOffset.y)
                 : Vector2.zero;
 
             if (debugOn)
