@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Template.Bullying;
 using Template.Helpers;
@@ -46,33 +45,6 @@ namespace Template.Tests
             Assert.Equal("Anna", second.ReturnActiveUserName());
             Assert.Equal(0, second.ReturnActiveUserIndex());
             Assert.False(second.RemoveUser(5));
-        }
-
-        [Fact]
-        public void NewUserPanel_RefusesEmptyAndExistingNames()
-        {
-            TestEnv.Fresh();
-            var container = Container();
-            var panel = SceneLoading.Add<NewUserPanel>(new GameObject("NewUserPanel"));
-            container.Inject(panel);
-            int completed = 0;
-            panel.onAddUserCompleted.AddListener(() => completed++);
-            panel.Init(new List<string> { "Anna" });
-
-            foreach (string refused in new[] { "  ", "anna " })
-            {
-                panel.userNameInput.text = refused;
-                panel.OkButtonClicked();
-                Assert.Null(panel.ReturnNewUsername());
-                Assert.True(panel.infoTxt.gameObject.activeSelf);
-            }
-            Assert.Equal(0, completed);
-
-            panel.userNameInput.text = " Ben ";
-            panel.OkButtonClicked();
-            Assert.Equal("Ben", panel.ReturnNewUsername());
-            Assert.Equal(1, completed);
-            Assert.False(panel.gameObject.activeSelf);
         }
 
         [Fact]

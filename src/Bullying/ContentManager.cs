@@ -23,12 +23,12 @@ namespace Template.Bullying
         }
 
         /// <summary>
-        /// Reads the task sets once; later calls keep the loaded sets unless reload is set. Each set
-        /// is marked with its type name in taskTypeSet.
+        /// Reads the task sets once; later calls keep the loaded sets. Each set is marked with its
+        /// type name in taskTypeSet.
         /// </summary>
-        public void LoadTaskSets(bool reload = false)
+        public void LoadTaskSets()
         {
-            if (taskSets != null && !reload)
+            if (taskSets != null)
             {
                 return;
             }

@@ -10,13 +10,6 @@ namespace Template.Bullying
     public class RootLeaderboardData
     {
         public LeaderboardData leaderboardData;
-
-        public RootLeaderboardData() { }
-
-        public RootLeaderboardData(LeaderboardData leaderboardData)
-        {
-            this.leaderboardData = leaderboardData;
-        }
     }
 
     [Serializable]

@@ -30,7 +30,6 @@ namespace Template.Bullying
         public class Settings
         {
             public bool debugOn;
-            public GameObject resultItemPrefab;
             /// <summary>
             /// Needs the "correct" and "wrong" marks that ResultItem reads.
             /// </summary>

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 
 namespace Template.Helpers
@@ -8,16 +7,5 @@ namespace Template.Helpers
     /// </summary>
     public class HoverBubble : MonoBehaviour
     {
-        public TextMeshProUGUI bubbleTxt;
-
-        public void Show(bool enable)
-        {
-            gameObject.SetActive(enable);
-        }
-
-        public void UpdateTxt(string txt)
-        {
-            bubbleTxt?.UpdateText(txt);
-        }
     }
 }

@@ -20,10 +20,6 @@ namespace GameServer
 {
     public static class Program
     {
-        /// <summary>
-        /// Request bodies past this size are refused.
-        /// </summary>
-        const int MaxBodyBytes = 1 << 20;
         const string ClientSafeVersion = "1.0.0";
 
         /// <summary>
@@ -214,26 +210,9 @@ namespace GameServer
 
         static JObject ReadBody(HttpListenerRequest request)
         {
-            if (request.ContentLength64 > MaxBodyBytes)
-            {
-                throw new ServerError(413, "Request body too large");
-            }
-
-            MemoryStream bytes = new MemoryStream();
-            byte[] buffer = new byte[8192];
-            int read;
-            while ((read = request.InputStream.Read(buffer, 0, buffer.Length)) > 0)
-            {
-                bytes.Write(buffer, 0, read);
-                if (bytes.Length > MaxBodyBytes)
-                {
-                    throw new ServerError(413, "Request body too large");
-                }
-            }
-
             try
             {
-                return JObject.Parse(Encoding.UTF8.GetString(bytes.ToArray()));
+                return JObject.Parse(new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd());
             }
             catch (JsonReaderException)
             {

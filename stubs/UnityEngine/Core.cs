@@ -239,11 +239,6 @@ namespace UnityEngine
 
         #endregion
 
-        public static GameObject Find(string name)
-        {
-            return PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-
         internal override void DestroyNow()
         {
             if (destroyed) return;
@@ -282,12 +277,6 @@ namespace UnityEngine
         {
             get { return m_GameObject != null ? m_GameObject.name : base.name; }
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
-        }
-
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
         }
 
         public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
@@ -438,11 +427,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in PlayerLoop.coroutines.Where(c => c.owner == this && c.root == routine).ToList()) c.Stop();
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null && routine.owner == this) routine.Stop();
@@ -470,8 +454,6 @@ namespace UnityEngine
         #region Invoke
 
         public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add(new PlayerLoop.InvokeCall(this, methodName, Time.time + time, -1f));
-        public void CancelInvoke() => PlayerLoop.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
 
         #endregion
 
@@ -502,7 +484,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal readonly string methodName;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
@@ -515,7 +496,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             this.owner = owner;
-            root = routine;
             this.methodName = methodName;
             stack.Push(routine);
         }
@@ -716,17 +696,6 @@ namespace UnityEngine
         }
 
         public Transform GetChild(int index) => children[index];
-
-        public Transform Find(string path)
-        {
-            Transform current = this;
-            foreach (string part in path.Split('/'))
-            {
-                current = current.children.FirstOrDefault(c => c.name == part);
-                if (current == null) return null;
-            }
-            return current;
-        }
 
         List<Transform> Siblings => m_Parent != null ? m_Parent.children : PlayerLoop.roots.Select(g => g.transform).ToList();
 

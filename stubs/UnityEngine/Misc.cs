@@ -260,14 +260,12 @@ namespace UnityEngine
     {
         static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static HashSet<KeyCode> up = new HashSet<KeyCode>();
 
-        /// <summary>Stand-in: the key goes down in the next frame and up in the one after.</summary>
+        /// <summary>Stand-in: the key goes down in the next frame.</summary>
         public static void PressKey(KeyCode key) => pressed.Add(key);
 
         internal static void NextFrame()
         {
-            up = down;
             down = pressed;
             pressed = new HashSet<KeyCode>();
         }
@@ -276,40 +274,20 @@ namespace UnityEngine
         {
             pressed = new HashSet<KeyCode>();
             down = new HashSet<KeyCode>();
-            up = new HashSet<KeyCode>();
         }
 
         public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-    }
-
-    public static class Screen
-    {
-        public static int width = 1920;
-        public static int height = 1080;
-        public static bool fullScreen;
     }
 
     #region Attributes
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName; public string menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

@@ -58,14 +58,10 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        /// <summary>Seconds; 0 means no timeout.</summary>
-        public int timeout { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public bool isDone { get; private set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
@@ -110,10 +106,7 @@ namespace UnityEngine.Networking
                         if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
                             request.Content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
                     }
-                    using (System.Threading.CancellationTokenSource cancel = timeout > 0
-                        ? new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout))
-                        : new System.Threading.CancellationTokenSource())
-                    using (HttpResponseMessage response = client.Send(request, cancel.Token))
+                    using (HttpResponseMessage response = client.Send(request))
                     {
                         responseCode = (long)response.StatusCode;
                         byte[] body = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
@@ -131,11 +124,6 @@ namespace UnityEngine.Networking
                     }
                 }
             }
-            catch (OperationCanceledException)
-            {
-                result = Result.ConnectionError;
-                error = "Request timeout";
-            }
             catch (HttpRequestException)
             {
                 result = Result.ConnectionError;
@@ -151,8 +139,8 @@ namespace UnityEngine.Networking
 
         public void Dispose()
         {
-            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
-            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+            downloadHandler?.Dispose();
+            uploadHandler?.Dispose();
         }
     }
 }
