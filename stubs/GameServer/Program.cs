@@ -4,8 +4,9 @@
 //     dotnet run --project stubs/GameServer -- --port 5080 --user anna:secret [--user NAME:PASSWORD ...] [--data FILE]
 // Its users and passwords come from the command line; a login issues a random access token, which the other calls
 // (but ping and the client safe version) need as "Authorization: Bearer <token>". Tokens, custom data and progress
-// are kept in memory, and with --data FILE also in that file, so a restarted server still knows them. Every answer is a JSON object holding the error object {status, success, error} beside its
-// data; a refused call answers the matching HTTP status with only the error object.
+// are kept in memory, and with --data FILE also in that file, so a restarted server still knows them. Every answer
+// is a JSON object holding the error object {status, success, error} beside its data; a refused call answers the
+// matching HTTP status with only the error object.
 using System;
 using System.Collections.Generic;
 using System.IO;
