@@ -44,6 +44,9 @@ namespace Template.Tests
             Assert.Contains("A mentor will guide you.", screen);
             Assert.Contains("[image avatar-owl]", screen);
             Assert.DoesNotContain("skipButton", screen);
+            // A set name that is not configured does nothing.
+            UnityEngine.Object.FindObjectOfType<DialogueUI>().CreateDialogue("no-such-set");
+            Assert.Equal(screen, Game.Do("wait 1"));
 
             // OK leads to the mentor selection: one item per mentor set, OK only after a pick.
             screen = Game.Do("click DialogueUI/contentParent/okButton");

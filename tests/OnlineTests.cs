@@ -98,6 +98,8 @@ namespace Template.Tests
             using (Server server = new Server("anna:secret"))
             {
                 Game.Start(serverUrl: server.Url);
+                // A server set that asks for the version check logs in once the check answers.
+                Resolve<CommManager>().settings.ReturnSelectedServerSet().checkSafeVersion = true;
                 string screen = Login("anna", "wrong");
                 Assert.Contains("LoginOnlinePanel/infoTxt: \"Wrong username or password\"", screen);
                 Assert.Contains("playerNameInput [input \"anna\"]", screen);

@@ -835,6 +835,13 @@ namespace Template.Tests
             Assert.Equal("tick", item.resultImage.sprite.name);
             item.UpdateCorrect(false);
             Assert.Equal("cross", item.resultImage.sprite.name);
+
+            // An answer hidden with a fade and shown again before the fade ends stays shown.
+            B.AnswerItem answer = Kit.Add<B.AnswerItem>("answerItem");
+            answer.Show(false, 1f);
+            answer.Show(true);
+            PlayerLoop.Run(2f);
+            Assert.True(answer.gameObject.activeSelf);
             Kit.Clean(log);
         }
     }

@@ -35,6 +35,8 @@ namespace Template.Bullying
         {
             if (enable)
             {
+                // A hide still fading out must not deactivate the answer shown again.
+                CancelInvoke("DeActivate");
                 gameObject.SetActive(enable);
                 if (answerButton != null)
                 {

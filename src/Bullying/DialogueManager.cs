@@ -21,8 +21,10 @@ namespace Template.Bullying
 
         public DialogueSet ReturnDialogueSet(string name)
         {
-            // Copies the template so changing keys below never alters the stored set.
-            return new DialogueSet(settings.ReturnDialogueSet(name));
+            // Copies the template so changing keys below never alters the stored set; null when
+            // no set has the name.
+            DialogueSet dialogueSet = settings.ReturnDialogueSet(name);
+            return dialogueSet != null ? new DialogueSet(dialogueSet) : null;
         }
 
         public DialogueSet ReturnUnitIntroDialogueSet(string unitId, string mentorName)
@@ -82,7 +84,7 @@ namespace Template.Bullying
 
             public DialogueSet ReturnDialogueSet(string name)
             {
-                // Returns null when no set has the name, which makes the copy constructor throw.
+                // Returns null when no set has the name.
                 return dialogueSets.FirstOrDefault(item => item.name == name);
             }
         }

@@ -116,7 +116,8 @@ namespace Template.Bullying {
             ShowPanel(true);
             if(showSkipButton)ShowSkipButton(true);            
             // Started by name so SkipButtonClicked can stop it with StopCoroutine using the same
-            // string.
+            // string; a sequence still running for the previous set is stopped first.
+            StopCoroutine("CreateDialogueSeq");
             StartCoroutine("CreateDialogueSeq");
         }
 

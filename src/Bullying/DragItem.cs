@@ -23,6 +23,8 @@ namespace Template.Bullying
         public bool active = true;
 
         int siblingIndex;
+        // The drag point the item was created under; startParent moves to a zone on a drop.
+        Transform startSlot;
         TaskDragUI taskDragUI;
 
         public class Factory : PlaceholderFactory<DragItem> { }
@@ -52,6 +54,7 @@ namespace Template.Bullying
         {
             this.rootTransform = rootTransform;
             this.startParent = startParent;
+            startSlot = startParent;
         }
 
         #region DRAG
@@ -128,6 +131,8 @@ namespace Template.Bullying
             }
             else
             {
+                // Out of its zone, the item goes back to the slot it started in.
+                startParent = startSlot;
                 ReturnToStartParent();
             }
         }

@@ -137,10 +137,9 @@ namespace Template.Bullying
 
             switch (currentCallDescription)
             {
-                // The version check result is ignored here. Success moves nothing forward from
-                // this branch.
+                // A version check that answers goes on to the login it was waiting for.
                 case "GET_ClientSafeVersion":
-
+                    LoginUser();
                     break;
                 case "POST_UserAccessToken":
 

@@ -29,7 +29,7 @@ namespace Template.Bullying
         public SceneStateType PrevState
         {
             get { return prevState; }
-            set { ChangeState(value); }
+            set { prevState = value; }
         }
 
         [Inject]

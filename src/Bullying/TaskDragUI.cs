@@ -128,6 +128,7 @@ namespace Template.Bullying
 
         private void ResetPanelItems()
         {
+            dragParent.gameObject.SetActive(true);
             dropZoneParent.gameObject.SetActive(true);
             questionPanel.SetActive(true);
             ShowFeedbackText(false);
@@ -148,7 +149,8 @@ namespace Template.Bullying
 
             if (settings.shuffleItems)
             {
-                Tools.ShuffleSiblings(dragItems.Select(item => item.transform).ToList());
+                // Each item is the only child of its drag point, so the points are shuffled.
+                Tools.ShuffleSiblings(dragItems.Select(item => item.transform.parent).ToList());
             }
         }
 
@@ -231,9 +233,8 @@ namespace Template.Bullying
                 // item.
                 dragItem.active = dropZoneItem.active = false;
 
-                // The answer is found by zone text, so two answers with the same sideAText would
-                // record on the first of them.
-                MatchingItem dragSetItem = usedDataSet.answers.FirstOrDefault(item => item.sideAText == dropZoneItem.txt.text);
+                // The zone's matchId is its answer index + 1, so equal zone texts stay apart.
+                MatchingItem dragSetItem = usedDataSet.answers[dropZoneItem.matchId - 1];
                 dragSetItem.playerAnswer = dragItem.txt.text;
 
                 taskManager.PlayClickSfx();

@@ -121,12 +121,13 @@ namespace Template.Bullying
         /// </summary>
         void UpdateAnswerButtons()
         {
-            // On a mismatch the task is reported completed, yet the loop still runs and can throw
-            // if there are fewer buttons than 2 × answers; with 3 answers it needs 6 buttons.
+            // On a mismatch the task is reported completed and no buttons are filled; with 3
+            // answers it needs 6 buttons.
             if (usedDataSet.answers.Count * 2 != memoryButtons.Count)
             {
                 Debug.LogWarning("Memory answers and buttons mismatch");
                 taskManager.TaskCompleted(currentScore, totalScore);
+                return;
             }
 
             // populate memory buttons, i = match set index

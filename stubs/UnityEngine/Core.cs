@@ -455,6 +455,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => PlayerLoop.invokes.Add(new PlayerLoop.InvokeCall(this, methodName, Time.time + time, -1f));
 
+        public void CancelInvoke(string methodName) => PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
+
         #endregion
 
         internal bool ReceiveMessage(string methodName, object value)
