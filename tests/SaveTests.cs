@@ -16,6 +16,7 @@ namespace Template.Tests
             settings.userDataFileName = "user";
             settings.settingsFileName = "settings";
             settings.userListFileName = "users";
+            settings.activationFileName = "activation";
             settings.useEncryption = encrypted;
             settings.encryptionPassword = "password";
             settings.encryptionSalt = "salt-value";
@@ -52,6 +53,10 @@ namespace Template.Tests
             saveUtility.SetActiveUserFile("Anna");
             saveUtility.Save(new List<int> { 1 }, SaveFileType.userData, false);
             Assert.True(File.Exists(Path.Combine(folder, "Anna")));
+            // Activation data has a file of its own, apart from the settings.
+            saveUtility.Save(new List<int> { 2 }, SaveFileType.activation, false);
+            Assert.True(File.Exists(Path.Combine(folder, "activation")));
+            Assert.False(File.Exists(Path.Combine(folder, "settings")));
         }
 
         [Fact]

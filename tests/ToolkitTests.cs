@@ -124,6 +124,13 @@ namespace Template.Tests
             PlayerLoop.Run(1f);
             Assert.True(audio.musicSource.isPlaying);
             Assert.Equal(1f, audio.musicSource.volume, 3);
+
+            // Ambient started while effects are off stays paused.
+            sound.ambientClips.Add(Kit.Clip("birds"));
+            sound.effectsOn = false;
+            audio.SelectAndStartAmbient(false, "birds");
+            Assert.Equal("birds", audio.ambientSource.clip.name);
+            Assert.False(audio.ambientSource.isPlaying);
             Kit.Clean(log);
         }
 
@@ -262,6 +269,9 @@ namespace Template.Tests
             Assert.Same(top.gameObject, Tab(false));
             Assert.Same(bottom.gameObject, Tab(true));
             Assert.Same(middle.gameObject, Tab(true));
+            // A control made after Start is left out of the order: Shift+Tab from it wraps to the last one.
+            Make("late", 200f).Select();
+            Assert.Same(bottom.gameObject, Tab(true));
             Kit.Clean(log);
         }
 
@@ -296,6 +306,15 @@ namespace Template.Tests
             PlayerLoop.Run(1f);
             Assert.True(scroll.IsClosed());
             Assert.Equal(0f, scroll.rightBottomPanel.fillAmount);
+
+            // Deactivated while opening, the scroll opens on the next toggle once active again.
+            scroll.Toggle(0f, true);
+            PlayerLoop.Run(0.2f);
+            scroll.gameObject.SetActive(false);
+            scroll.gameObject.SetActive(true);
+            scroll.Toggle(0f, true);
+            PlayerLoop.Run(1f);
+            Assert.True(scroll.IsOpen());
             Kit.Clean(log);
         }
 
@@ -421,6 +440,15 @@ namespace Template.Tests
             panel.OnClosedClicked();
             Assert.Equal(2, ended);
             Assert.False(panel.gameObject.activeSelf);
+
+            // With its player field unset, a panel uses the player on its own object once enabled.
+            GameObject bare = new GameObject("bare");
+            bare.SetActive(false);
+            VideoPlayer barePlayer = bare.AddComponent<VideoPlayer>();
+            VideoPanel barePanel = bare.AddComponent<VideoPanel>();
+            barePanel.onVideoEnd = new UnityEngine.Events.UnityEvent();
+            bare.SetActive(true);
+            Assert.Same(barePlayer, barePanel.videoPlayer);
             Kit.Clean(log);
         }
     }

@@ -202,9 +202,8 @@ namespace Template.Helpers
 
         public void PauseAmbience(bool enable)
         {
-            // With effects off this returns at once, so ambient can be neither paused nor resumed
-            // while effects are disabled.
-            if (!soundSettings.effectsOn || ambientSource == null)
+            // With effects off ambient can be paused but not resumed.
+            if ((!soundSettings.effectsOn && !enable) || ambientSource == null)
             {
                 return;
             }
@@ -285,9 +284,7 @@ namespace Template.Helpers
                 {
                     if (resetVolume)
                     {
-                        // UI clips looked up by description are reset to the effects volume, not
-                        // uiVolume as in the clip overload below.
-                        SetVolume(uiSource, soundSettings.effectsVolume);
+                        SetVolume(uiSource, soundSettings.uiVolume);
                     }
 
                     if (delay > 0.001f)
@@ -515,10 +512,8 @@ namespace Template.Helpers
         {
             SetVolume(musicSource, soundSettings.musicVolume);
             SetVolume(effectSource, soundSettings.effectsVolume);
-            // Ambient takes the music volume and UI the effects volume here, unlike InitVolumes,
-            // which uses ambientVolume and uiVolume.
-            SetVolume(ambientSource, soundSettings.musicVolume);
-            SetVolume(uiSource, soundSettings.effectsVolume);
+            SetVolume(ambientSource, soundSettings.ambientVolume);
+            SetVolume(uiSource, soundSettings.uiVolume);
         }
 
         public bool IsMusicPlaying(string clipName)

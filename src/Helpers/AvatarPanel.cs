@@ -94,8 +94,8 @@ namespace Template.Helpers
                 totalPages = avatarList.Count / settings.itemsPerPage + (avatarList.Count % settings.itemsPerPage > 0 ? 1 : 0);
             }
 
-            // Shows the raw activePageIndex, while CreatePageItems shows the index plus one.
-            UpdatePageText(activePageIndex);
+            // Pages show as the index plus one, as in CreatePageItems.
+            UpdatePageText(activePageIndex + 1);
         }
 
         void UpdatePageText(int activePage)

@@ -34,8 +34,9 @@ namespace Template.Helpers
 
         public void PlayAnimation(bool enter)
         {
-            // Snaps to the opposite point first, so every call plays the full path over the full
-            // duration, even when called mid-tween.
+            // Kills a running move and snaps to the opposite point first, so every call plays the
+            // full path over the full duration, even when called mid-tween.
+            transform.DOKill();
             transform.position = enter ? exitPoint.position : enterPoint.position;
             transform.DOMove((enter ? enterPoint.position : exitPoint.position), enter ? settings.enterDuration : settings.exitDuration)
                 .SetEase(enter ? settings.enterEase : settings.exitEase);

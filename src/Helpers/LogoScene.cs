@@ -111,9 +111,7 @@ namespace Template.Helpers
                 {
                     timeCounter += Time.deltaTime;
                     
-                    // Distance is measured on this object's scale, not the logo's, so the
-                    // threshold only applies when the two scales match.
-                    if (fadeInSettings.useZoom && Vector2.Distance(transform.localScale, targetZoomScale) > fadeInSettings.zoomScaleThreshold)
+                    if (fadeInSettings.useZoom && Vector2.Distance(logo.transform.localScale, targetZoomScale) > fadeInSettings.zoomScaleThreshold)
                         logo.transform.localScale = Vector2.MoveTowards(logo.transform.localScale, targetZoomScale, fadeInSettings.zoomSpeed * Time.deltaTime);
 
                     yield return null;
@@ -154,7 +152,7 @@ namespace Template.Helpers
                 {
                     timeCounter += Time.deltaTime;
                     
-                    if (fadeOutSettings.useZoom && Vector2.Distance(transform.localScale, targetZoomScale) > fadeOutSettings.zoomScaleThreshold)
+                    if (fadeOutSettings.useZoom && Vector2.Distance(logo.transform.localScale, targetZoomScale) > fadeOutSettings.zoomScaleThreshold)
                         logo.transform.localScale = Vector2.MoveTowards(logo.transform.localScale, targetZoomScale, fadeOutSettings.zoomSpeed * Time.deltaTime);
 
                     yield return null;

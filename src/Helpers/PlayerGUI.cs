@@ -124,11 +124,11 @@ namespace Template.Helpers
         // updates the lives panel value and pop effect if marked to use
         public void UpdateLivesTxt(int value)
         {
-            // UpdateScoreSetValue may already spawn the life particle, so with particles on this
-            // can spawn it twice.
+            // UpdateScoreSetValue spawns the life particle on the lives panel; here it is spawned
+            // only when there is no such panel.
             UpdateScoreSetValue(RewardType.life, value);
 
-            if (settings.useParticles)
+            if (settings.useParticles && ReturnScoreSet(RewardType.life) == null)
             {
                 var particleSet = settings.ReturnParticleSet(RewardType.life);
 

@@ -66,12 +66,11 @@ namespace Template.Helpers
             popUp.transform.localScale = Vector3.one * settings.sizeMultiplier;
             popUp.UpdateSettings(settings.defaultSettings);
 
-            // Throws if no item is set up for this type, since popUpItem is used without a null
-            // check.
+            // A type with no item set up shows the default prefix and suffix and no sprite.
             var popUpItem = settings.ReturnItem(type);
             // Builds text such as prefix, "+5", suffix; a negative value shows "-5". Empty prefix
             // or suffix fall back to the default settings.
-            popUp.Init(Tools.OrDefault(popUpItem.prefix, settings.defaultSettings.prefix) + (value >= 0 ? "+" : "-") + Mathf.Abs(value) + Tools.OrDefault(popUpItem.suffix, settings.defaultSettings.suffix), popUpItem.sprite);
+            popUp.Init(Tools.OrDefault(popUpItem?.prefix, settings.defaultSettings.prefix) + (value >= 0 ? "+" : "-") + Mathf.Abs(value) + Tools.OrDefault(popUpItem?.suffix, settings.defaultSettings.suffix), popUpItem?.sprite);
             return popUp;
         }
     }

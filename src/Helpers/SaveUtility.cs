@@ -50,8 +50,7 @@ namespace Template.Helpers
                 {
                     case SaveFileType.userData: return userDataFileName;
                     case SaveFileType.userList: return userListFileName;
-                    // Any type not matched above, activation included, falls back to the settings
-                    // file name.
+                    case SaveFileType.activation: return activationFileName;
                     default: return settingsFileName;
                 }
             }

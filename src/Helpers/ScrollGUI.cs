@@ -49,6 +49,11 @@ namespace Template.Helpers
                 }
             }
         }
+        void OnDisable()
+        {
+            // Deactivating the object stops the running sequence, so the next Toggle starts a new one.
+            if (!gameObject.activeInHierarchy) coroutine = null;
+        }
         public void ToggleImmediate(bool enable)
         {
             settings.open = enable;

@@ -48,13 +48,14 @@ namespace Template.Helpers
 
         /// <summary>
         /// A null settings argument keeps the current settings and defaultColor. outlineColor
-        /// carries JsonIgnore, so Newtonsoft serialization skips it.
+        /// carries JsonIgnore, so Newtonsoft serialization skips it and it is copied apart.
         /// </summary>
         public void Init(Settings settings, Color defaultColor = default)
         {
             if (settings != null)
             {
                 this.settings = Tools.CloneJson(settings);
+                this.settings.outlineColor = settings.outlineColor;
 
                 this.defaultColor = defaultColor;
             }
@@ -104,6 +105,12 @@ namespace Template.Helpers
             SetColor(focusColor);
         }
 
+        void OnDestroy()
+        {
+            // The material is this object's own copy.
+            Destroy(spriteMaterial);
+        }
+
         void CheckReferences()
         {
             if (spriteMaterial == null)
@@ -113,7 +120,7 @@ namespace Template.Helpers
                     case TargetType.Sprite:
                         SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
                         if (spriteRenderer != null)
-                            spriteMaterial = spriteRenderer.sharedMaterial;
+                            spriteMaterial = spriteRenderer.material;
                         break;
                     case TargetType.Image:
                         // Create a new material for the image component

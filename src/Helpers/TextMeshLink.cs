@@ -111,7 +111,7 @@ namespace Template.Helpers
                 if (debugOn)
                     Debug.Log("Original Link: " + linkInfo.GetLinkID());
 
-                string url = linkText.text.Contains("http://") || linkText.text.Contains("https://") ? linkInfo.GetLinkID() : "http://" + linkInfo.GetLinkID();
+                string url = linkInfo.GetLinkID().Contains("http://") || linkInfo.GetLinkID().Contains("https://") ? linkInfo.GetLinkID() : "http://" + linkInfo.GetLinkID();
                 OpenURL(url);
             }
         }

@@ -105,7 +105,8 @@ namespace Template.Helpers
             {
                 if (isNavigateBackward)
                 {
-                    if (currentSelectableIndex == 0)
+                    // A control left out of the order (index -1) counts as the first one.
+                    if (currentSelectableIndex <= 0)
                         nextSelectable = isWrapAround ? orderedSelectables[totalCount - 1] : null;
                     else
                         nextSelectable = orderedSelectables[currentSelectableIndex - 1];

@@ -109,7 +109,8 @@ namespace Template.Helpers
         void OnEnable()
         {
             // Subscribing here and unsubscribing in OnDisable pairs each subscription with one
-            // removal per enable cycle.
+            // removal per enable cycle; the player is looked up first when the field is unset.
+            CheckReferecnes();
             AddHandlers();
 
         }
@@ -432,9 +433,8 @@ namespace Template.Helpers
                 SetRectDimensions(tempPanel, defaultPanelDimensions);
                 SetRectDimensions(videoTexture, defaultVideoTextureDimensions);
                 SetRectPosition(tempPanel, defaultPanelPosition);
-                // The texture default was saved as an anchored position, so it is passed through
-                // this panel's transform before being set as a world position.
-                SetRectPosition(videoTexture, transform.TransformPoint(defaultVideoTexturePosition));
+                // The texture default was saved as an anchored position, so it is set as one.
+                SetRectAnchoredPosition(videoTexture, defaultVideoTexturePosition);
                 closeButton.anchoredPosition = defaultCloseButtonPosition;
                 ShowButtonBar();
             }

@@ -34,10 +34,22 @@ namespace UnityEngine
     {
         [SerializeField] Material m_SharedMaterial;
 
+        Material m_Instance;
+
         public Material sharedMaterial
         {
             get { return m_SharedMaterial; }
             set { m_SharedMaterial = value; }
+        }
+
+        /// <summary>This renderer's own copy of its shared material, made on first use, as in Unity.</summary>
+        public Material material
+        {
+            get
+            {
+                if (m_SharedMaterial != null && m_SharedMaterial != m_Instance) m_SharedMaterial = m_Instance = new Material(m_SharedMaterial);
+                return m_SharedMaterial;
+            }
         }
     }
 
