@@ -144,7 +144,8 @@ namespace Template.Tests
             Assert.Equal(0f, fan.transform.eulerAngles.z);
             PlayerLoop.Run(0.6f);
             Assert.InRange(wheel.transform.eulerAngles.z, 85f, 91f);
-            Assert.NotEqual(0f, fan.transform.eulerAngles.z);
+            // One burst of base speed 1 times speed 10, however long the game has run.
+            Assert.Equal(10f, fan.transform.eulerAngles.z, 3);
 
             state.SwitchState(GameState.menu);
             float z = wheel.transform.eulerAngles.z;

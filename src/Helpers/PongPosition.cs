@@ -60,14 +60,13 @@ namespace Template.Helpers
                 // Grows without bound; PingPong folds it into 0..1, so with incement 0.01 one full
                 // out-and-back pass takes 200 frames.
                 pongValue += settings.incement;
-                // Assigning a Vector2 sets local z to 0.
                 targetTransform.localPosition = CalculateTargetPoint(CalcFinalValue());
             }
         }
-        private Vector2 CalculateTargetPoint(float finalValue)
+        private Vector3 CalculateTargetPoint(float finalValue)
         {
-            // Axes not being driven keep targetTransform's current value.
-            return new Vector2((settings.orientation == Orientation.horizontal || settings.orientation == Orientation.both) ? finalValue : targetTransform.localPosition.x, (settings.orientation == Orientation.vertical || settings.orientation == Orientation.both) ? finalValue : targetTransform.localPosition.y);
+            // Axes not being driven, z included, keep targetTransform's current value.
+            return new Vector3((settings.orientation == Orientation.horizontal || settings.orientation == Orientation.both) ? finalValue : targetTransform.localPosition.x, (settings.orientation == Orientation.vertical || settings.orientation == Orientation.both) ? finalValue : targetTransform.localPosition.y, targetTransform.localPosition.z);
         }
         private float CalcFinalValue() {
             // range is an absolute local coordinate, not an offset: start x 2 and range 5 swing

@@ -78,8 +78,8 @@ namespace Template.Helpers
                     Debug.Log("normal Width");
 
                 // Zero sizeDelta width lets stretched anchors size it to its parent again; the
-                // height is written into sizeDelta as is.
-                rect.sizeDelta = new Vector2(0, rect.rect.height);
+                // height delta is kept.
+                rect.sizeDelta = new Vector2(0, rect.sizeDelta.y);
             }
         }
 
@@ -102,8 +102,8 @@ namespace Template.Helpers
                 if (settings.debugOn)
                     Debug.Log("normal Height");
 
-                // Resets the height delta and writes the current width into sizeDelta.
-                rect.sizeDelta = new Vector2(rect.rect.width, 0);
+                // Resets the height delta and keeps the width delta.
+                rect.sizeDelta = new Vector2(rect.sizeDelta.x, 0);
             }
         }
 

@@ -79,9 +79,8 @@ namespace Template.Helpers
             {
                 if (settings.continuesRotation)
                 {
-                    // The x and y parts are quaternion components, not angles; z gives
-                    // baseTurnSpeed degrees per second.
-                    transform.Rotate(new Vector3(transform.rotation.x, transform.rotation.y, Time.deltaTime * settings.baseTurnSpeed));
+                    // Only z turns, by baseTurnSpeed degrees per second.
+                    transform.Rotate(new Vector3(0f, 0f, Time.deltaTime * settings.baseTurnSpeed));
                 }
                 else
                 {
@@ -94,9 +93,9 @@ namespace Template.Helpers
                     else
                     {
                         coolDownCounter = 0;
-                        // The burst angle scales with Time.time, so the same speed turns further
-                        // the longer the game has run; nextCooldown is never drawn again here.
-                        transform.Rotate(new Vector3(transform.rotation.x, transform.rotation.y, Time.time * settings.RandomSpeed() * (settings.randomSide ? (Tools.RandomBool(false) ? 1f : -1f) : 1f)));
+                        nextCooldown = settings.RandomCoolDown();
+                        // A burst turns z by baseTurnSpeed times a random speed, in degrees.
+                        transform.Rotate(new Vector3(0f, 0f, settings.baseTurnSpeed * settings.RandomSpeed() * (settings.randomSide ? (Tools.RandomBool(false) ? 1f : -1f) : 1f)));
                     }
                 }
             }

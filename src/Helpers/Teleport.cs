@@ -123,7 +123,7 @@ namespace Template.Helpers
 
             // Unity's null check on a destroyed object turns this true when the object died during
             // the delay.
-            if (collision.gameObject == null)
+            if (collision == null)
             {
                 SetTriggers(true);
                 yield break;
