@@ -133,13 +133,13 @@ namespace Template.Bullying
         public override void WebCallResult(WebCallResult webCallResult)
         {
             // Bad responses end handling here, so none of the branches below run for them.
-            if (base.WebCallHasBadResponse(webCallResult, out serverResponseError, out var responseString))
+            if (base.WebCallHasBadResponse(webCallResult, out serverResponseError, out var debugError))
                 return;
             // Responses are routed by currentCallDescription. It is overwritten by every call
             // issued, so a reply is matched to the most recent call.
             if (currentCallDescription == "GET_UserCustomData")
             {
-                if (responseString != null)
+                if (debugError != null)
                 {
                     PostUserCustomDataAttempt();
                 }
@@ -149,7 +149,7 @@ namespace Template.Bullying
                     base.CallResult(rootUserCustomData, (rootUserCustomData, serverResponseError) =>
                     {
                         GetUserCustomDataResult(rootUserCustomData.userCustomData, serverResponseError);
-                    }, webCallResult, out responseString);
+                    }, webCallResult, out debugError);
                 }
             }
             else if (currentCallDescription == "POST_UserCustomData")
@@ -158,7 +158,7 @@ namespace Template.Bullying
                 base.CallResult(rootUserCustomData, (rootUserCustomData, serverResponseError) =>
                 {
                     GetUserCustomDataResult(rootUserCustomData.userCustomData, serverResponseError);
-                }, webCallResult, out responseString);
+                }, webCallResult, out debugError);
             }
             else if (currentCallDescription == "GET_ProgressData" || currentCallDescription == "POST_ProgressData")
             {
@@ -166,7 +166,7 @@ namespace Template.Bullying
                 base.CallResult(rootProgressData, (rootProgressData, serverResponseError) =>
                 {
                     GetProgressDataResult(rootProgressData.progressData, serverResponseError);
-                }, webCallResult, out responseString);
+                }, webCallResult, out debugError);
             }
             else
                 Debug.LogWarning("Unknown callback Description: " + currentCallDescription);

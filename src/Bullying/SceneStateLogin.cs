@@ -130,7 +130,7 @@ namespace Template.Bullying
         public override void WebCallResult(WebCallResult webCallResult)
         {
             // A bad response is handled inside WebCallHasBadResponse, and nothing below runs.
-            if (WebCallHasBadResponse(webCallResult, out serverResponseError, out var resultJson))
+            if (WebCallHasBadResponse(webCallResult, out serverResponseError, out var debugError))
             {
                 return;
             }
@@ -149,7 +149,7 @@ namespace Template.Bullying
                     // empty token, which LoginUserResult shows as a failure.
                     if (serverResponseError != null && Tools.IsNullOrEmpty(serverResponseError.error))
                     {
-                        CallResult<TokenInfo>(tokenInfo,(result, error) => LoginUserResult(result, error), webCallResult, out var resultJson2);
+                        CallResult<TokenInfo>(tokenInfo,(result, error) => LoginUserResult(result, error), webCallResult, out debugError);
                         return;
                     }
 
@@ -158,7 +158,7 @@ namespace Template.Bullying
                     break;
                 case "GET_UserDetails":
                     var rootUserDetails = new RootUserDetails();
-                    CallResult<RootUserDetails>(rootUserDetails,(result, error) => GetUserDetailsResult(result.userDetails, error), webCallResult, out var resultJson3);
+                    CallResult<RootUserDetails>(rootUserDetails,(result, error) => GetUserDetailsResult(result.userDetails, error), webCallResult, out debugError);
                     break;
                 default:
                     Debug.LogWarning("Unknown callDescription: " + currentCallDescription);

@@ -105,7 +105,7 @@ namespace Template.Bullying
 
         public override void WebCallResult(WebCallResult webCallResult)
         {
-            if (WebCallHasBadResponse(webCallResult, out serverResponseError, out var resultJson))
+            if (WebCallHasBadResponse(webCallResult, out serverResponseError, out var debugError))
             {
                 return;
             }
@@ -114,7 +114,7 @@ namespace Template.Bullying
             {
                 var rootLeaderboardData = new RootLeaderboardData();
                 CallResult<RootLeaderboardData>(rootLeaderboardData,
-                    (result, error) => GetLeaderboardDataResult(result.leaderboardData, error), webCallResult, out var resultJson2);
+                    (result, error) => GetLeaderboardDataResult(result.leaderboardData, error), webCallResult, out debugError);
             }
             else
             {
