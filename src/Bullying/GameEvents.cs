@@ -50,9 +50,9 @@ namespace Template.Bullying {
             sceneStateManager?.PlayerEvent(description);
         }
 
-        public void ButtonClickedInt(string desctiption, int parameter) {
+        public void ButtonClickedInt(string description, int parameter) {
             PlayDefaulClickSfx();
-            sceneStateManager?.PlayerEvent(desctiption, parameter);
+            sceneStateManager?.PlayerEvent(description, parameter);
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ namespace Template.Bullying
 {
     public interface ITaskUI
     {
-        void Init(TaskManager questionsManager, Transform parentTransform);
+        void Init(TaskManager taskManager, Transform parentTransform);
         /// <summary>
         /// parameters are untyped, so implementations and callers must agree on their count, order
         /// and types.

@@ -14,13 +14,13 @@ namespace Template.Bullying {
         public Image itemImage;
 
         //Injects
-        LeaderboardPanel leadeboardPanel;
+        LeaderboardPanel leaderboardPanel;
         Localization localization;
 
         //End of injection
         [Inject]
-        public void Construct(LeaderboardPanel leadeboardPanel, Localization localization) {
-            this.leadeboardPanel = leadeboardPanel;
+        public void Construct(LeaderboardPanel leaderboardPanel, Localization localization) {
+            this.leaderboardPanel = leaderboardPanel;
             this.localization = localization;
         }
 
@@ -33,12 +33,12 @@ namespace Template.Bullying {
         public void UpdateTitleTxt(int order, string title) {
             // The username format from the panel settings takes the rank as {0} and the title as
             // {1}.
-            titleTxt.UpdateText (string.Format(leadeboardPanel.settings.itemUsernameVar, order, title));
+            titleTxt.UpdateText (string.Format(leaderboardPanel.settings.itemUsernameVar, order, title));
         }
 
         public void UpdateScoreTxt(int score) {
             // The score format is a localized string with the score at {0}.
-            scoreTxt.UpdateText (string.Format(localization.Txt(leadeboardPanel.settings.itemScoreVarLocale), score));
+            scoreTxt.UpdateText (string.Format(localization.Txt(leaderboardPanel.settings.itemScoreVarLocale), score));
         }
 
         public void UpdateImage(Sprite sprite) {            

@@ -134,7 +134,7 @@ namespace Template.Bullying
 
             if (correctMatch)
             {
-                UpdateButtonSprite(taskUI.ReturnMemoryButtonCorrectSet(matchId));
+                UpdateButtonSprite(taskUI.ReturnMemoryButtonCorrectSprite(matchId));
             }
             else
             {

@@ -390,7 +390,7 @@ namespace Template.Bullying
                 userDataManager.activeUserData.SetIdentification(identification);
                 if (commManager.settings.offlineMode)
                 {
-                    LoginOffile();
+                    LoginOffline();
                 }
                 else
                 {
@@ -428,7 +428,7 @@ namespace Template.Bullying
             }
         }
 
-        private void LoginOffile()
+        private void LoginOffline()
         {
             // Index -1 marks a user that is not in the local list.
             loginManager.SetActiveUser(identification.username, -1);

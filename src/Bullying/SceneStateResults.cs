@@ -173,11 +173,11 @@ namespace Template.Bullying
             if (nextActionAfterResponse == "SaveProgressCompleted")
             {
                 ShowConnectingPanel(false);
-                ShowResultssPanel();
+                ShowResultsPanel();
             }
         }
 
-        private void ShowResultssPanel()
+        private void ShowResultsPanel()
         {
             resultPanel.ShowResults(taskManager.currentTaskUI, mentorManager.ReturnCurrentMentorSet());
         }
@@ -255,7 +255,7 @@ namespace Template.Bullying
                 {
                     userDataManager.SaveActiveUserDataLocally();
                 }
-                ShowResultssPanel();
+                ShowResultsPanel();
             }
             else
             {

@@ -44,7 +44,7 @@ namespace Template.Bullying
 
         }
 
-        public virtual void Init(TaskManager questionsManager, Transform parentTransform)
+        public virtual void Init(TaskManager taskManager, Transform parentTransform)
         {
 
         }

@@ -267,12 +267,12 @@ namespace Template.Bullying
                 MemoryButtonState.wrong => settings.memoryButtonWrong,
                 MemoryButtonState.open => settings.memoryButtonOpen,
                 MemoryButtonState.closed => settings.memoryButtonClosed,
-                MemoryButtonState.correct => ReturnMemoryButtonCorrectSet(matchId),
+                MemoryButtonState.correct => ReturnMemoryButtonCorrectSprite(matchId),
                 _ => null, // no action
             };
         }
 
-        public Sprite ReturnMemoryButtonCorrectSet(int index)
+        public Sprite ReturnMemoryButtonCorrectSprite(int index)
         {
             // An index past the list end gives null, so a matchId with no configured set shows no
             // sprite.
