@@ -100,10 +100,10 @@ namespace Template.Bullying
         /// </summary>
         public override void InitData(TaskGenericType taskDataSet, params object[] parameters)
         {
-            DecisionTreeSet _taskDataSet = taskDataSet as DecisionTreeSet;
-            usedDataSet = Tools.CloneJson<DecisionTreeSet>(_taskDataSet);
+            DecisionTreeSet decisionTreeSet = taskDataSet as DecisionTreeSet;
+            usedDataSet = Tools.CloneJson(decisionTreeSet);
 
-            totalQuestions = _taskDataSet.questions.Count;
+            totalQuestions = decisionTreeSet.questions.Count;
             totalScore = usedDataSet.questions.Max(item => MoreEnumerable.MaxBy(item.answers, ans => ans.answerScore).answerScore);
 
             // The first question in the list is the entry point of the tree.
@@ -156,16 +156,16 @@ namespace Template.Bullying
         /// </summary>
         private void UpdateAnswers()
         {
-            List<DecisionTreeAnswer> tempAnswers = currentQuestion.answers.ToList();
-            tempAnswers.Shuffle();
+            List<DecisionTreeAnswer> shuffledAnswers = currentQuestion.answers.ToList();
+            shuffledAnswers.Shuffle();
 
             for (int i = 0; i < numberOfAnswerToggles; i++)
             {
-                if (i < tempAnswers.Count)
+                if (i < shuffledAnswers.Count)
                 {
                     answerToggles[i].Init(this);
-                    answerToggles[i].InitData(tempAnswers[i]);
-                    answerToggles[i].UpdateAnswer(tempAnswers[i].answerText);
+                    answerToggles[i].InitData(shuffledAnswers[i]);
+                    answerToggles[i].UpdateAnswer(shuffledAnswers[i].answerText);
                     answerToggles[i].ShowButton(true);
                 }
                 else
@@ -191,9 +191,9 @@ namespace Template.Bullying
         {
             base.AnswerClicked(parameters);
 
-            DecisionTreeToggle tempToggle = parameters[0] as DecisionTreeToggle;
+            DecisionTreeToggle selectedToggle = parameters[0] as DecisionTreeToggle;
 
-            selectedAnswer = tempToggle.decisionTreeAnswer;
+            selectedAnswer = selectedToggle.decisionTreeAnswer;
             nextQuestionId = selectedAnswer.targetQuestionId;
 
             if (taskManager.settings.debugOn)

@@ -100,8 +100,8 @@ namespace Template.Bullying
         /// </summary>
         public override void InitData(TaskGenericType taskDataSet, params object[] parameters)
         {
-            DragSet _taskDataSet = taskDataSet as DragSet;
-            usedDataSet = Tools.CloneJson<DragSet>(_taskDataSet);
+            DragSet dragSet = taskDataSet as DragSet;
+            usedDataSet = Tools.CloneJson(dragSet);
 
             totalScore = 0;
             for (int i = 0; i < usedDataSet.answers.Count; i++)
@@ -335,11 +335,11 @@ namespace Template.Bullying
         /// </summary>
         private void CalculateScore()
         {
-            int cIndex = -1;
+            int zoneIndex = -1;
 
             foreach (var dropZone in dropZoneItems)
             {
-                cIndex++;
+                zoneIndex++;
 
                 bool dropZoneIsCorrect = dropZone.matchId == dropZone.childItem.matchId;
 
@@ -348,7 +348,7 @@ namespace Template.Bullying
 
                 if (dropZoneIsCorrect)
                 {
-                    currentScore += Number.IsEven(cIndex) ? settings.correctPoints : settings.correctAltPoints;
+                    currentScore += Number.IsEven(zoneIndex) ? settings.correctPoints : settings.correctAltPoints;
                 }
             }
         }

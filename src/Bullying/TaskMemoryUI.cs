@@ -80,9 +80,9 @@ namespace Template.Bullying
 
         public override void InitData(TaskGenericType taskDataSet, params object[] parameters)
         {
-            var newData = taskDataSet as MemorySet;
+            var memorySet = taskDataSet as MemorySet;
             // Works on a JSON clone so runtime changes never touch the shared content data.
-            usedDataSet = Tools.CloneJson(newData);
+            usedDataSet = Tools.CloneJson(memorySet);
 
             totalScore = settings.totalCorrectPoints;
             // Pair count; the button list must hold exactly twice this many buttons.

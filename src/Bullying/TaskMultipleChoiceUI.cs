@@ -106,13 +106,13 @@ namespace Template.Bullying
 
         public override void InitData(TaskGenericType taskDataSet, params object[] parameters)
         {
-            var taskDataSetNew = taskDataSet as MultipleChoiceSet;
+            var multipleChoiceSet = taskDataSet as MultipleChoiceSet;
             // The clone's question list is emptied and refilled in the order asked, so the saved
             // data lists questions as shown, with the player's answers.
-            usedDataSet = Tools.CloneJson(taskDataSetNew);
+            usedDataSet = Tools.CloneJson(multipleChoiceSet);
             usedDataSet.questions.Clear();
-            remainingQuestions = taskDataSetNew.questions.ToList();
-            totalQuestions = taskDataSetNew.questions.Count;
+            remainingQuestions = multipleChoiceSet.questions.ToList();
+            totalQuestions = multipleChoiceSet.questions.Count;
             // The special category uses finalTaskCorrectPoints; e.g. 5 questions at 10 points give
             // totalScore 50.
             correctPoints = usedDataSet.categoryId != levelManager.settings.specialCategoryId ?
@@ -174,18 +174,18 @@ namespace Template.Bullying
         void UpdateAnswers()
         {
             // shuffle and collect
-            List<MultipleChoiceAnswer> tempAnswers = currentQuestion.answers.ToList();
-            tempAnswers.Shuffle();
+            List<MultipleChoiceAnswer> shuffledAnswers = currentQuestion.answers.ToList();
+            shuffledAnswers.Shuffle();
 
             // populate answer toggles, i = answer index
             for (int i = 0; i < numberOfAnswerToggles; i++)
             {
                 // Answers beyond numberOfAnswerToggles are never shown; unused toggles are hidden.
-                if (tempAnswers.Count > i)
+                if (shuffledAnswers.Count > i)
                 {
                     answerToggles[i].Init(this);
-                    answerToggles[i].UpdateCorrect(tempAnswers[i].isCorrect);
-                    answerToggles[i].UpdateAnswer(tempAnswers[i].answerText);
+                    answerToggles[i].UpdateCorrect(shuffledAnswers[i].isCorrect);
+                    answerToggles[i].UpdateAnswer(shuffledAnswers[i].answerText);
                     answerToggles[i].ShowButton(true);
                 }
                 else

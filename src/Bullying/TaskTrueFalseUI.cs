@@ -60,11 +60,11 @@ namespace Template.Bullying
             // UpdateAnswers indexes toggles 0 and 1 directly, so this count must be at least 2.
             for (int i = 0; i < numberOfAnswerToggles; i++)
             {
-                AnswerToggle answerButton =
+                AnswerToggle answerToggle =
                     Instantiate(settings.answerTogglePrefab, answerParent)
                         .GetComponent<AnswerToggle>();
-                answerButton.Init(this, toggleGroup);
-                answerToggles.Add(answerButton);
+                answerToggle.Init(this, toggleGroup);
+                answerToggles.Add(answerToggle);
             }
         }
 
@@ -173,10 +173,10 @@ namespace Template.Bullying
 
         public void ShowAnswers(bool enable)
         {
-            foreach (var answerButton in answerToggles)
+            foreach (var answerToggle in answerToggles)
             {
-                if (answerButton != null)
-                    answerButton.ShowButton(enable);
+                if (answerToggle != null)
+                    answerToggle.ShowButton(enable);
             }
         }
 
