@@ -39,8 +39,7 @@ namespace Template.Bullying
         public DialogueSet ReturnUnitCompletedDialogueSet(string unitId, string badgeName, string mentorName)
         {
             DialogueSet dialogueSet = ReturnDialogueSet(settings.baseUnitCompletedDialogueSetName);
-            string newDialogueTxt = settings.baseUnitLocale + "-" + unitId + "-" + settings.baseCompletedLocale  + "-" + badgeName + "-" + mentorName;
-            dialogueSet.dialogueItems[0].dialogueLocaleKey = newDialogueTxt;
+            dialogueSet.dialogueItems[0].dialogueLocaleKey = settings.baseUnitLocale + "-" + unitId + "-" + settings.baseCompletedLocale  + "-" + badgeName + "-" + mentorName;
 
             //IMPORTANT: Updates when bad badge!!!
             if (badgeName == "bronze")

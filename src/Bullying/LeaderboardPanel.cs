@@ -58,9 +58,9 @@ namespace Template.Bullying {
             // Ranks start at 1; fewer users than maxItems stops the loop early, and maxItems of
             // zero shows nothing.
             for(int i=0;i<settings.maxItems;++i) {
-                if (i >= users.Count)break;;
+                if (i >= users.Count)break;
                 CreateItem(users[i], i+1);
-            };
+            }
             Canvas.ForceUpdateCanvases();
         }
 

@@ -64,8 +64,7 @@ namespace Template.Bullying
                 return null;
 
             // If unitIds repeat, the first match wins. Gives null when nothing matches.
-            UnitProgress unit = this.units.FirstOrDefault(item => item.unitId == unitId);
-            return unit;
+            return this.units.FirstOrDefault(item => item.unitId == unitId);
         }
 
         public bool MakeNextUnitAvailable(UnitProgress currentNode, bool setCurrentNodeId, bool makeFirstGameAvailable, bool useStopNode = false, int stopNodeIndex = 0)
@@ -166,8 +165,7 @@ namespace Template.Bullying
 
         public LessonProgress ReturnLessonById(int lessonId)
         {
-            LessonProgress lessonProgress = this.lessons.FirstOrDefault(lesson => lesson.lessonId == lessonId);
-            return lessonProgress;
+            return this.lessons.FirstOrDefault(lesson => lesson.lessonId == lessonId);
         }
 
         public int Level()

@@ -45,8 +45,7 @@ namespace Template.Bullying
             }
 
             //get UnitProgress by id from selectedProgress NodeId
-            var selectedUnitProgress = new UnitProgress();
-            selectedUnitProgress = progressData.ReturnNodeById(selectedNodeId);
+            var selectedUnitProgress = progressData.ReturnNodeById(selectedNodeId);
             if (selectedUnitProgress == null)
             {
                 Debug.LogWarning(selectedNodeId + " node not exists in progressData");

@@ -29,7 +29,7 @@ namespace Template.Bullying
             this.wrong = results.wrong;
             // Takes a copy of the durations list so later edits to the source list do not change
             // this instance.
-            this.durations = results.durations.ToList<int>();
+            this.durations = results.durations.ToList();
         }
 
         /// <summary>

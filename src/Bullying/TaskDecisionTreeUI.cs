@@ -279,9 +279,7 @@ namespace Template.Bullying
         /// </summary>
         private DecisionTreeQuestion ReturnQuestionById(int questionId)
         {
-            DecisionTreeQuestion q = usedDataSet.questions.FirstOrDefault(item => item.questionId == questionId);
-
-            return q;
+            return usedDataSet.questions.FirstOrDefault(item => item.questionId == questionId);
         }
 
         public override TaskGenericType ReturnUsedDataSet()

@@ -234,8 +234,7 @@ namespace Template.Bullying
                 dragItem.active = dropZoneItem.active = false;
 
                 // The zone's matchId is its answer index + 1, so equal zone texts stay apart.
-                MatchingItem dragSetItem = usedDataSet.answers[dropZoneItem.matchId - 1];
-                dragSetItem.playerAnswer = dragItem.txt.text;
+                usedDataSet.answers[dropZoneItem.matchId - 1].playerAnswer = dragItem.txt.text;
 
                 taskManager.PlayClickSfx();
 
