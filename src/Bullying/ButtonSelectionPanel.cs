@@ -94,7 +94,7 @@ namespace Template.Bullying
             {
                 if (selectionButton != null)
                 {
-                    Template.Helpers.Tools.UpdateText(selectionButton.textMesh, selectionButton.captionText);
+                    Tools.UpdateText(selectionButton.textMesh, selectionButton.captionText);
                 }
             }
         }

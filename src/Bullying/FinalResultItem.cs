@@ -40,10 +40,10 @@ namespace Template.Bullying
         public void UpdateBadgeBonusTxt(string badgeBonusText)
         {
             // Hidden when there is no bonus, so the layout does not keep an empty row.
-            badgeBonusTxt.gameObject.SetActive(!Helpers.Tools.IsNullOrEmpty(badgeBonusText));
+            badgeBonusTxt.gameObject.SetActive(!Tools.IsNullOrEmpty(badgeBonusText));
             badgeBonusTxt.UpdateText(badgeBonusText);
         }
 
-        public class Factory : PlaceholderFactory<Template.Bullying.FinalResultItem> { }
+        public class Factory : PlaceholderFactory<FinalResultItem> { }
     }
 }

@@ -100,6 +100,6 @@ namespace Template.Bullying
 
         public void Remove() => Destroy(gameObject);
 
-        public class Factory : PlaceholderFactory<Template.Bullying.MentorSelectItem> { }
+        public class Factory : PlaceholderFactory<MentorSelectItem> { }
     }
 }

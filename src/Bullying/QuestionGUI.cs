@@ -19,11 +19,11 @@ namespace Template.Bullying
         }
 
         public TextMeshProUGUI questionTxt;
-        public Helpers.ScrollGUI scrollGUI;
-        Helpers.AudioManager audioManager;
+        public ScrollGUI scrollGUI;
+        AudioManager audioManager;
 
         [Inject]
-        public void Construct(Settings settings, Helpers.AudioManager audioManager)
+        public void Construct(Settings settings, AudioManager audioManager)
         {
             this.settings = settings;
             this.audioManager = audioManager;

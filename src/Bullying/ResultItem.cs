@@ -36,13 +36,13 @@ namespace Template.Bullying
         public void UpdateContent(string questionText, string answerText, string feedbackText, bool isCorrect, Sprite questionSprite = null)
         {
             // Each text row is hidden when its text is null or empty, so partial entries collapse.
-            questionTxt.gameObject.SetActive(!Helpers.Tools.IsNullOrEmpty(questionText));
+            questionTxt.gameObject.SetActive(!Tools.IsNullOrEmpty(questionText));
             questionTxt.UpdateText(questionText); 
 
-            answerTxt.gameObject.SetActive(!Helpers.Tools.IsNullOrEmpty(answerText));
+            answerTxt.gameObject.SetActive(!Tools.IsNullOrEmpty(answerText));
             answerTxt.UpdateText(answerText);
 
-            feedbackTxt.gameObject.SetActive(!Helpers.Tools.IsNullOrEmpty(feedbackText));
+            feedbackTxt.gameObject.SetActive(!Tools.IsNullOrEmpty(feedbackText));
             feedbackTxt.UpdateText(feedbackText);
 
             UpdateCorrect(isCorrect);
@@ -67,6 +67,6 @@ namespace Template.Bullying
                 "correct" : "wrong").sprite);
         }
 
-        public class Factory : PlaceholderFactory<Template.Bullying.ResultItem> { }
+        public class Factory : PlaceholderFactory<ResultItem> { }
     }
 }

@@ -17,7 +17,7 @@ namespace Template.Bullying
 
         public List<int> durations = new List<int>();
 
-        [Zenject.Inject]
+        [Inject]
         void Construct()
         { }
 

@@ -131,7 +131,7 @@ namespace Template.Bullying
 
             if (taskManager.settings.debugOn)
             {
-                Debug.Log("Loaded Question:\n" + JsonConvert.SerializeObject(currentQuestion, Newtonsoft.Json.Formatting.Indented));
+                Debug.Log("Loaded Question:\n" + JsonConvert.SerializeObject(currentQuestion, Formatting.Indented));
             }
 
             ResetPanelItems();
