@@ -78,11 +78,11 @@ namespace Template.Bullying
         public void OnDrag(PointerEventData eventData)
         {
             if (!active) return;
-            Vector3 v = eventData.position;
+            Vector3 screenPoint = eventData.position;
             // Depth equals the camera's distance to the z = 0 plane. For example, an unrotated
             // camera at z = -10 gives depth 10.
-            v.z = Camera.main.transform.position.z * -1;
-            transform.position = Camera.main.ScreenToWorldPoint(v); 
+            screenPoint.z = Camera.main.transform.position.z * -1;
+            transform.position = Camera.main.ScreenToWorldPoint(screenPoint); 
         }
 
         public void OnEndDrag(PointerEventData eventData)

@@ -11,7 +11,7 @@ public class TimerGUI : MonoBehaviour
     public TextMeshProUGUI timerValue;
     public bool showValueTxt;
     private float remainingTime;
-    int totalMiliSecs;
+    int totalMilliSecs;
     private Template.Helpers.Timer timer;
     private StateManager stateManager;
 
@@ -29,7 +29,7 @@ public class TimerGUI : MonoBehaviour
     {
         // Stored in milliseconds, so 90 seconds becomes 90000; inputs above 2147483 seconds
         // overflow int.
-        this.totalMiliSecs = totalSecs * 1000;
+        this.totalMilliSecs = totalSecs * 1000;
         // Requires timerValue to be assigned, and showValueTxt must be set before this call.
         this.timerValue.gameObject.SetActive(this.showValueTxt);
     }
