@@ -97,8 +97,8 @@ namespace Template.Helpers
             }
                 // Music volume also drives ambient volume, and the effects volume also drives UI
                 // volume.
-                soundSettings.musicVolume = soundSettings.ambientVolume = (float)ReturnSettingFloat(settings.musicVolume);
-                soundSettings.effectsVolume = soundSettings.uiVolume = (float)ReturnSettingFloat(settings.sfxVolume);
+                soundSettings.musicVolume = soundSettings.ambientVolume = ReturnSettingFloat(settings.musicVolume);
+                soundSettings.effectsVolume = soundSettings.uiVolume = ReturnSettingFloat(settings.sfxVolume);
                 // Casting the null that ReturnSettingBool returns for a missing key throws, so
                 // defaults must be filled first.
                 soundSettings.musicOn = (bool)ReturnSettingBool(settings.musicOn);

@@ -51,8 +51,7 @@ namespace Template.Helpers
         string TextTypo(string txt, bool shortLink)
         {
             // The closing </link> is included here because the caller replaces the original one.
-            txt = "<color=blue><u><b>" + (shortLink ? ShortenLink(GetLink(txt)) : txt) + "</b></u></color></link>";
-            return txt;
+            return "<color=blue><u><b>" + (shortLink ? ShortenLink(GetLink(txt)) : txt) + "</b></u></color></link>";
         }
 
         string GetLink(string txt)
@@ -103,7 +102,7 @@ namespace Template.Helpers
         public void OnPointerClick(PointerEventData eventData)
         {
             // The camera may be null for a Screen Space Overlay canvas.
-            int linkIndex = TMP_TextUtilities.FindIntersectingLink(linkText, (Vector3)eventData.position, viewcamera);
+            int linkIndex = TMP_TextUtilities.FindIntersectingLink(linkText, eventData.position, viewcamera);
             if (linkIndex != -1) // was a link clicked?
             {
                 TMP_LinkInfo linkInfo = linkText.textInfo.linkInfo[linkIndex];

@@ -60,7 +60,7 @@ namespace Template.Helpers
         void UpdateTimerAmount()
         {
             // For example, 30 s gives 30000; with 12000 elapsed the fill is 0.6.
-            timerBarValue = ((float)(totalMiliSecs - timer.TimePassed(false)) / (float)totalMiliSecs);
+            timerBarValue = ((float)(totalMiliSecs - timer.TimePassed(false)) / totalMiliSecs);
             timerBar.fillAmount = timerBarValue;
         }
         void UpdateColor()

@@ -59,15 +59,14 @@ namespace Template.Helpers
 				// InverseLerp clamps to 0..1, so clicks past either end land on the first or last
 				// position. A click three quarters along a 400-frame video seeks to frame 300.
 				var progress = Mathf.InverseLerp(progressBar.rect.xMin, progressBar.rect.xMax, localClick.x);
-				var coeff = videoPlayer.frameCount * progress;
-				videoPlayer.frame = (long) coeff;
+				videoPlayer.frame = (long)(videoPlayer.frameCount * progress);
 			}
 		}
 
 		public float ProgressBarFill()
 		{
 			// Returns 0 while frameCount is 0, which avoids a division by zero.
-			return videoPlayer.frameCount > 0 ? (float)videoPlayer.frame/ (float)videoPlayer.frameCount : 0;
+			return videoPlayer.frameCount > 0 ? (float)videoPlayer.frame/ videoPlayer.frameCount : 0;
 		}
 		
 		private void UpdateProgressBar()
