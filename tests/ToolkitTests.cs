@@ -108,7 +108,7 @@ namespace Template.Tests
 
             audio.PlayEffectClip(0f, "win");
             Assert.Equal("win", audio.effectSource.lastOneShot.name);
-            audio.PlayDefaulUIClick();
+            audio.PlayDefaultUIClick();
             Assert.Equal("click", audio.uiSource.lastOneShot.name);
             audio.PlayEffectClip(0.5f, "click");
             PlayerLoop.Run(0.3f);

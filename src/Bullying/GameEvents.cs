@@ -68,7 +68,7 @@ namespace Template.Bullying {
 
         public void PlayDefaulClickSfx() {
            // Unlike the event methods, this has no null check on audioManager.
-           audioManager.PlayDefaulUIClick();
+           audioManager.PlayDefaultUIClick();
         }
 
         public void PlaySfxClip(AudioClip audioClip) {

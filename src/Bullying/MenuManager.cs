@@ -21,7 +21,7 @@ namespace Template.Bullying
         /// </summary>
         public void PlayDefaultUIButtonSound()
         {
-            audioManager.PlayDefaulUIClick();
+            audioManager.PlayDefaultUIClick();
         }
     }
 }

@@ -270,7 +270,7 @@ namespace Template.Helpers
         }
 
         // UI SFX
-        public void PlayDefaulUIClick(float delay = 0f, bool resetVolume = true)
+        public void PlayDefaultUIClick(float delay = 0f, bool resetVolume = true)
         {
             PlayUIClip(delay, soundSettings.defaultClickSfx, resetVolume);
         }

@@ -16,7 +16,7 @@ namespace Template.Helpers
         /// <summary>
         /// Loads the fixed resource path used when RandomCharacter runs before any set-up.
         /// </summary>
-        public static void InitPerecntages(bool debug)
+        public static void InitPercentages(bool debug)
         {
             InitPercentages("Text/character_percentages", debug);
         }
@@ -67,7 +67,7 @@ namespace Template.Helpers
             // every call.
             if (characterPercentageList == null || !(characterPercentageList.Any()))
             {
-                InitPerecntages(false);
+                InitPercentages(false);
             }
             if (characterPool == null)
             {

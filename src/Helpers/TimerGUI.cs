@@ -20,7 +20,7 @@ namespace Template.Helpers
         [HideInInspector]
         public float timerBarValue;
 
-        int totalMiliSecs;
+        int totalMilliSecs;
         Timer timer;
         StateManager stateManager;
 
@@ -34,7 +34,7 @@ namespace Template.Helpers
         {
             // totalSecs must be positive before Update runs, since it is the divisor in
             // UpdateTimerAmount.
-            totalMiliSecs = totalSecs * 1000;
+            totalMilliSecs = totalSecs * 1000;
             timerBar.fillAmount = 1f;
             timerValue.gameObject.SetActive(showValueTxt);
         }
@@ -60,7 +60,7 @@ namespace Template.Helpers
         void UpdateTimerAmount()
         {
             // For example, 30 s gives 30000; with 12000 elapsed the fill is 0.6.
-            timerBarValue = ((float)(totalMiliSecs - timer.TimePassed(false)) / totalMiliSecs);
+            timerBarValue = ((float)(totalMilliSecs - timer.TimePassed(false)) / totalMilliSecs);
             timerBar.fillAmount = timerBarValue;
         }
         void UpdateColor()

@@ -90,7 +90,7 @@ namespace Template.Helpers
         /// </summary>
         public void Init()
         {
-            CheckReferecnes();
+            CheckReferences();
             if (!videoPlayer)
             {
                 Debug.LogWarning("VideoPlayer component missing");
@@ -110,7 +110,7 @@ namespace Template.Helpers
         {
             // Subscribing here and unsubscribing in OnDisable pairs each subscription with one
             // removal per enable cycle; the player is looked up first when the field is unset.
-            CheckReferecnes();
+            CheckReferences();
             AddHandlers();
 
         }
@@ -543,7 +543,7 @@ namespace Template.Helpers
             }
         }
         
-        private void CheckReferecnes()
+        private void CheckReferences()
         {
             if(!videoPlayer)
             {
