@@ -15,11 +15,11 @@ namespace Template.Helpers
             return (T)Enum.Parse(typeof(T), value, false);
         }
 
-        public static bool CheckEnum<Enum>(this string txt, params Enum[] values)
+        public static bool CheckEnum<T>(this string txt, params T[] values)
         {
             // Throws on text that is not a member name, so check it with IsEnum first when the
             // input is not known.
-            return values.Contains(ToEnum<Enum>(txt));
+            return values.Contains(ToEnum<T>(txt));
         }
 
         public static bool IsEnum<T>(this string txt)

@@ -338,25 +338,25 @@ namespace Template.Helpers
             }
             foreach (var item in settingsDictionaries.settingsFloat)
             {
-                float tmp = ReturnSettingFloat(item.Key);
+                float storedValue = ReturnSettingFloat(item.Key);
                 // A stored value of -1 always counts as unequal, because -1 also means missing.
-                if (tmp == -1f || tmp != item.Value)
+                if (storedValue == -1f || storedValue != item.Value)
                 {
                     return false;
                 }
             }
             foreach (var item in settingsDictionaries.settingsInt)
             {
-                int tmp = ReturnSettingInt(item.Key);
-                if (tmp == -1 || tmp != item.Value)
+                int storedValue = ReturnSettingInt(item.Key);
+                if (storedValue == -1 || storedValue != item.Value)
                 {
                     return false;
                 }
             }
             foreach (var item in settingsDictionaries.settingsString)
             {
-                string tmp = ReturnSettingString(item.Key);
-                if (tmp == null || (tmp != null && tmp != item.Value))
+                string storedValue = ReturnSettingString(item.Key);
+                if (storedValue == null || (storedValue != null && storedValue != item.Value))
                 {
                     return false;
                 }

@@ -12,13 +12,9 @@ namespace Template.Helpers
         string ReturnDescription();
     }
 
-    /// <summary>
-    /// IAction here is a generic type parameter that hides the IAction interface above. Type
-    /// arguments need not implement that interface.
-    /// </summary>
-    public interface IModular<IAction>
+    public interface IModular<T>
     {
-        void TakeAction(Action<IAction> action);
+        void TakeAction(Action<T> action);
     }
 
     public interface IReturnCommunication

@@ -94,7 +94,7 @@ namespace Template.Helpers
         {
             // Particles are switched off during the reset so clearing plays no effects, then the
             // previous flag is restored.
-            var particles = settings.useParticles;
+            var useParticles = settings.useParticles;
 
             settings.useParticles = false;
 
@@ -102,7 +102,7 @@ namespace Template.Helpers
             // Lives run after the zeroed scores, so lives show startingLives rather than 0.
             UpdateScoreSetValue(RewardType.life, startingLives);
 
-            settings.useParticles = particles;
+            settings.useParticles = useParticles;
         }
 
         // simplified method to directly update all the panels with the correspondent values

@@ -47,10 +47,10 @@ public class SimpleScrolling : MonoBehaviour
     }
     private void ScrollTransform(Direction direction)
     {
-        foreach (var row in images)
+        foreach (var image in images)
         {
 
-            row.transform.Translate(direction.ToVector2() * scrollingSpeed * Time.deltaTime);
+            image.transform.Translate(direction.ToVector2() * scrollingSpeed * Time.deltaTime);
         }
 
     }
@@ -68,13 +68,13 @@ public class SimpleScrolling : MonoBehaviour
             // Right movement takes the lowest x as the image furthest back; the other directions
             // work the same way on their axis.
             case Direction.right:
-                return images.MinBy(row => row.transform.position.x);
+                return images.MinBy(image => image.transform.position.x);
             case Direction.left:
-                return images.MaxBy(row => row.transform.position.x);
+                return images.MaxBy(image => image.transform.position.x);
             case Direction.down:
-                return images.MaxBy(row => row.transform.position.y);
+                return images.MaxBy(image => image.transform.position.y);
             case Direction.up:
-                return images.MinBy(row => row.transform.position.y);
+                return images.MinBy(image => image.transform.position.y);
         }
         return null;
     }

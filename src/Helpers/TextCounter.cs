@@ -21,9 +21,9 @@ namespace Template.Helpers
         {
             currentTxt?.UpdateText(current);
         }
-        public virtual void UpdateTotalValue(string current)
+        public virtual void UpdateTotalValue(string total)
         {
-            totalTxt?.UpdateText(current);
+            totalTxt?.UpdateText(total);
         }
 
         public virtual void ShowPanel(bool enable)

@@ -13,15 +13,15 @@ namespace Template.Helpers
         public UICounter manager;
         [Header("Runtime")]
         public bool activated;
-        Material tempMaterial;
+        Material ownMaterial;
 
         void Awake()
         {
             // Each item gets its own copy of the disabled material, so changing its variable does
             // not affect other items sharing the asset. Needs manager assigned before Awake, since
             // Init runs later.
-            tempMaterial = new Material(manager.settings.disabledMaterial);
-            backImage.SetMaterial(tempMaterial);
+            ownMaterial = new Material(manager.settings.disabledMaterial);
+            backImage.SetMaterial(ownMaterial);
         }
 
         public void Init(UICounter uICounter)

@@ -129,11 +129,11 @@ namespace Template.Helpers
         }
 
         /// <summary>
-        /// clipName is a VideoClip or a URL string. Any other type throws ArgumentException from
+        /// clipOrUrl is a VideoClip or a URL string. Any other type throws ArgumentException from
         /// ReturnVideoSource. resetFrame clears the texture so no frame of the previous clip
         /// remains.
         /// </summary>
-        public void PlayClip(object clipName,bool resetFrame=true)
+        public void PlayClip(object clipOrUrl,bool resetFrame=true)
         {
             if (resetFrame)
             {
@@ -142,20 +142,20 @@ namespace Template.Helpers
 
             // A null clip returns here after the reset, leaving the player stopped with a cleared
             // texture.
-            if (clipName == null)
+            if (clipOrUrl == null)
             {
                 Debug.LogWarning("Missing video clip");
                 return;
             }
 
-            switch (ReturnVideoSource(clipName))
+            switch (ReturnVideoSource(clipOrUrl))
             {
                 case VideoSource.VideoClip:
-                    videoPlayer.clip = clipName as VideoClip;
+                    videoPlayer.clip = clipOrUrl as VideoClip;
                     break;
                     
                 case VideoSource.Url:
-                    videoPlayer.url = clipName as string;
+                    videoPlayer.url = clipOrUrl as string;
                     break;
 
                 default:
@@ -391,8 +391,8 @@ namespace Template.Helpers
 
         private void SetDefaultRectDimensions()
         {
-            RectTransform tempPanel = GetComponent<RectTransform>();
-            defaultPanelDimensions = new Dimensions(tempPanel.sizeDelta, tempPanel.anchorMin, tempPanel.anchorMax);
+            RectTransform panelRect = GetComponent<RectTransform>();
+            defaultPanelDimensions = new Dimensions(panelRect.sizeDelta, panelRect.anchorMin, panelRect.anchorMax);
             defaultVideoTextureDimensions = new Dimensions(videoTexture.sizeDelta, videoTexture.anchorMin, videoTexture.anchorMax);
             // The panel position is stored in world space. The texture and close button positions
             // are stored as anchored positions.
@@ -404,14 +404,14 @@ namespace Template.Helpers
         private void EnterFullScreen(bool enable)
         {
             IsFullScreen = enable;
-            RectTransform tempPanel = GetComponent<RectTransform>();
+            RectTransform panelRect = GetComponent<RectTransform>();
             // A zero size delta with anchors (0,0) to (1,1) stretches a rect to exactly fill its
             // parent.
             Dimensions fullScreenDimensions = new Dimensions(Vector2.zero, Vector2.zero, Vector2.one);
 
             if (enable)
             {
-                SetRectDimensions(tempPanel, fullScreenDimensions);
+                SetRectDimensions(panelRect, fullScreenDimensions);
                 // keepAspectRatio hands texture sizing to SizeToParent instead of stretching the
                 // texture rect.
                 if (settings.keepAspectRatio)
@@ -424,15 +424,15 @@ namespace Template.Helpers
                 }
 
                 // With no position argument, both rects move to world position (0,0,0).
-                SetRectPosition(tempPanel);
+                SetRectPosition(panelRect);
                 SetRectPosition(videoTexture);
                 closeButton.anchoredPosition = new Vector2(0f, 0f);
             }
             else
             {
-                SetRectDimensions(tempPanel, defaultPanelDimensions);
+                SetRectDimensions(panelRect, defaultPanelDimensions);
                 SetRectDimensions(videoTexture, defaultVideoTextureDimensions);
-                SetRectPosition(tempPanel, defaultPanelPosition);
+                SetRectPosition(panelRect, defaultPanelPosition);
                 // The texture default was saved as an anchored position, so it is set as one.
                 SetRectAnchoredPosition(videoTexture, defaultVideoTexturePosition);
                 closeButton.anchoredPosition = defaultCloseButtonPosition;
@@ -528,14 +528,14 @@ namespace Template.Helpers
         /// Strings are URLs and VideoClips are assets. Null and any other type fall through to the
         /// ArgumentException.
         /// </summary>
-        public VideoSource ReturnVideoSource(object clipName)
+        public VideoSource ReturnVideoSource(object clipOrUrl)
         {
-            switch (clipName)
+            switch (clipOrUrl)
             {
-                case string t:
+                case string _:
                     return VideoSource.Url;
 
-                case VideoClip r:
+                case VideoClip _:
                     return VideoSource.VideoClip;
 
                 default:
